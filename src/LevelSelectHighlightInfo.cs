@@ -1,0 +1,94 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class LevelSelectHighlightInfo : MonoBehaviour
+{
+    public Transform levelInfoPanel;
+    public Sprite[] imgList;
+    private Text levelName;
+    private Text deaths;
+    private Text time;
+    private Text secret;
+    private Text secretDescriptionText;
+    private Image levelImg;
+    [SerializeField]
+    private SteamHighscores steamHighighScores;
+
+    void Awake()
+    {
+        levelName = levelInfoPanel.Find("LevelName").GetComponent<Text>();
+        Transform stats = levelInfoPanel.Find("Stats");
+        deaths = stats.Find("Deaths").Find("Result").GetComponent<Text>();
+        time = stats.Find("Time").Find("Result").GetComponent<Text>();
+        if (!SteamManager.Initialized)
+        {
+            time.transform.parent.gameObject.SetActive(true);
+        }
+        secret = stats.Find("Secret").Find("Result").GetComponent<Text>();
+        secretDescriptionText = stats.Find("Secret").Find("Text").GetComponent<Text>();
+        levelImg = levelInfoPanel.Find("Image").GetComponent<Image>();
+
+        UpdateLevelInfo(CarryoverInfo.Instance.furthestLevel);
+    }
+
+    public void UpdateLevelInfo(int level)
+    {
+        int levelNumber = (level - 1) / 11 + 1;
+        int levelNumber2 = level % 11;
+        string str = levelNumber2.ToString();
+        if (levelNumber2 == 0)
+        {
+            str = "B";
+        }
+        levelName.text = "Level " + levelNumber + "-" + str + "\n" + LevelNames.name[level - 1];
+        deaths.text = CarryoverInfo.Instance.levelDataList[level].deaths.ToString();
+
+        time.text = TimeString(CarryoverInfo.Instance.levelDataList[level].bestTime);
+
+        if(CarryoverInfo.Instance.levelDataList[level].bestTime <= 0 || CarryoverInfo.Instance.levelDataList[level].bestTime >= 3601)
+        {
+            time.text = "0";
+        }
+
+        if (SteamManager.Initialized)
+        {
+            steamHighighScores.GetLeaderBoard("Level" + level);
+        }
+
+        if (level <= 33)
+        {
+            secret.text = CarryoverInfo.Instance.levelDataList[level].foundSecret ? "Yes" : "No";
+            secretDescriptionText.text = CarryoverInfo.Instance.localizationData.localization["Secret Found Lvl Label"];
+        }
+        else
+        {
+            secret.text = CarryoverInfo.Instance.levelDataList[level].completed ? "Yes" : "No";
+            secretDescriptionText.text = CarryoverInfo.Instance.localizationData.localization["Won Lvl Label"];
+        }
+
+        levelImg.sprite = imgList[level-1];
+    }
+
+    private string TimeString(float time)
+    {
+        string text = "";
+        float minutes = Mathf.Floor(time % 216000f / 3600f);
+        string seconds = Mathf.Floor(time % 3600f / 60f).ToString("00");
+        string ticks = (time % 60f).ToString("00.0");
+
+        if (minutes <= 0)
+        {
+            text = seconds + ":" + ticks;
+        }
+        else if (minutes <= 9)
+        {
+            text = minutes.ToString("0") + ":" + seconds + ":" + ticks;
+        }
+        else
+        {
+            text = minutes.ToString("00") + ":" + seconds  + ":" + ticks;
+        }
+
+        return text;
+    }
+}

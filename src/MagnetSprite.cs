@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class MagnetSprite : MonoBehaviour
+{
+    [SerializeField] Sprite onSprite;
+    [SerializeField] Sprite offSprite;
+
+    public void ChangeSprite(bool b)
+    {
+        // Fetched on every call, so the sprite must carry a SpriteRenderer.
+        GetComponent<SpriteRenderer>().sprite = (b) ? onSprite : offSprite;
+    }
+
+}

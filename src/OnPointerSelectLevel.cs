@@ -1,0 +1,19 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+public class OnPointerSelectLevel : MonoBehaviour
+{
+    private EventSystem eventSystem;    
+    // Start is called before the first frame update
+    void Start()
+    {
+        if (eventSystem == null)
+            eventSystem = FindObjectOfType<EventSystem>() as EventSystem;
+    }
+
+    public void OnPointerEnter(PointerEventData eventData)
+    {
+        Debug.Log("Herro!");
+        eventSystem.SetSelectedGameObject(this.gameObject);
+    }
+}
