@@ -1,0 +1,153 @@
+// Stand-in for Unity's UnityEngine.Input: keys, buttons, axes, mouse and joystick names, whose state the host sets
+// (SetKey, SetButton, SetAxis, SetMousePosition, SetMouseButton, SetJoystickNames) before stepping the EngineLoop.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Input
+    {
+        private static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
+        private static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
+        private static readonly HashSet<KeyCode> up = new HashSet<KeyCode>();
+        private static readonly HashSet<string> buttonsHeld = new HashSet<string>();
+        private static readonly HashSet<string> buttonsDown = new HashSet<string>();
+        private static readonly HashSet<string> buttonsUp = new HashSet<string>();
+        private static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
+        private static string[] joystickNames = new string[0];
+
+        public static Vector3 mousePosition { get; private set; }
+
+        public static bool anyKeyDown { get { return down.Count > 0 || buttonsDown.Count > 0; } }
+
+        public static bool anyKey { get { return held.Count > 0 || buttonsHeld.Count > 0; } }
+
+        public static bool GetKey(KeyCode key) { return held.Contains(key); }
+
+        public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
+
+        public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
+
+        public static bool GetKey(string name) { return GetKey(ToKeyCode(name)); }
+
+        public static bool GetKeyDown(string name) { return GetKeyDown(ToKeyCode(name)); }
+
+        public static bool GetKeyUp(string name) { return GetKeyUp(ToKeyCode(name)); }
+
+        public static bool GetButton(string name) { return buttonsHeld.Contains(name); }
+
+        public static bool GetButtonDown(string name) { return buttonsDown.Contains(name); }
+
+        public static bool GetButtonUp(string name) { return buttonsUp.Contains(name); }
+
+        public static float GetAxis(string name)
+        {
+            float value;
+            return axes.TryGetValue(name, out value) ? value : 0f;
+        }
+
+        public static float GetAxisRaw(string name)
+        {
+            float value = GetAxis(name);
+            return value > 0f ? 1f : (value < 0f ? -1f : 0f);
+        }
+
+        public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
+
+        public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
+
+        public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
+
+        public static string[] GetJoystickNames() { return (string[])joystickNames.Clone(); }
+
+        private static KeyCode ToKeyCode(string name)
+        {
+            string n = name.Replace(" ", "");
+            if (n.Length == 1 && char.IsDigit(n[0]))
+            {
+                return KeyCode.Alpha0 + (n[0] - '0');
+            }
+            KeyCode key;
+            if (Enum.TryParse(n, true, out key))
+            {
+                return key;
+            }
+            throw new ArgumentException("Input Key named: " + name + " is unknown");
+        }
+
+        /// <summary>Host: presses (true) or releases (false) a key or mouse button before the next frame.</summary>
+        public static void SetKey(KeyCode key, bool pressed)
+        {
+            if (pressed && held.Add(key))
+            {
+                down.Add(key);
+            }
+            else if (!pressed && held.Remove(key))
+            {
+                up.Add(key);
+            }
+        }
+
+        /// <summary>Host: presses or releases a virtual button of the input settings.</summary>
+        public static void SetButton(string name, bool pressed)
+        {
+            if (pressed && buttonsHeld.Add(name))
+            {
+                buttonsDown.Add(name);
+            }
+            else if (!pressed && buttonsHeld.Remove(name))
+            {
+                buttonsUp.Add(name);
+            }
+        }
+
+        /// <summary>Host: sets an axis value (-1..1).</summary>
+        public static void SetAxis(string name, float value) { axes[name] = value; }
+
+        public static void SetMousePosition(Vector3 position) { mousePosition = position; }
+
+        public static void SetMouseButton(int button, bool pressed) { SetKey(KeyCode.Mouse0 + button, pressed); }
+
+        public static void SetJoystickNames(params string[] names) { joystickNames = names; }
+
+        internal static void EndFrame()
+        {
+            down.Clear();
+            up.Clear();
+            buttonsDown.Clear();
+            buttonsUp.Clear();
+        }
+
+        internal static void Reset()
+        {
+            EndFrame();
+            held.Clear();
+            buttonsHeld.Clear();
+            axes.Clear();
+            joystickNames = new string[0];
+            mousePosition = Vector3.zero;
+        }
+    }
+
+    public enum KeyCode
+    {
+        None = 0,
+        Backspace = 8,
+        Tab = 9,
+        Return = 13,
+        Pause = 19,
+        Escape = 27,
+        Space = 32,
+        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
+        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+        Delete = 127,
+        UpArrow = 273, DownArrow, RightArrow, LeftArrow,
+        F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
+        RightShift = 303, LeftShift, RightControl, LeftControl, RightAlt, LeftAlt,
+        Mouse0 = 323, Mouse1, Mouse2, Mouse3, Mouse4, Mouse5, Mouse6,
+        JoystickButton0 = 330, JoystickButton1, JoystickButton2, JoystickButton3, JoystickButton4, JoystickButton5,
+        JoystickButton6, JoystickButton7, JoystickButton8, JoystickButton9, JoystickButton10, JoystickButton11,
+        JoystickButton12, JoystickButton13, JoystickButton14, JoystickButton15, JoystickButton16, JoystickButton17,
+        JoystickButton18, JoystickButton19
+    }
+}
