@@ -212,6 +212,7 @@ public class BossFinalHP : MonoBehaviour
         script.doingAbility = true;
         script.hpScriptPause = true;
         script.StartNextState(FinalBossState.BossState.ending);
+        endScript.StartEnd();
         yield return new WaitForSeconds(0.5f);
 
         if (script.currentState != FinalBossState.BossState.ending)

@@ -22,7 +22,7 @@ public class Credits_TimePosition : MonoBehaviour
         StartCoroutine(IE_WaitForScoreUpload());
     }
     IEnumerator IE_WaitForScoreUpload () {
-        while(CarryoverInfo.Instance.steamCommands.uploadingScore == SteamCommands.UploadingScoreStatus.unknown) {
+        while(CarryoverInfo.Instance.steamCommands.uploadingScore == SteamCommands.UploadingScoreStatus.uploading) {
             yield return new WaitForSeconds(1);
         }
         if(SteamManager.Initialized) {

@@ -83,3 +83,58 @@ public class SoundSettingsData
     {
     }
 }
+
+/// <summary>
+/// The gameplay options. spiders, lizzards, bats and rats true hide those critters; timers is the
+/// overlay dropdown index (0 none, 1 one timer, 2 both). unusedInt, showRunTimer and
+/// showLevelTimer are kept from the settings file but nothing reads them.
+/// </summary>
+[System.Serializable]
+public class GameSettingsData
+{
+    public int timers;
+    public int unusedInt;
+    public bool adaptiveHints;
+    public bool discordSharing;
+    public bool oldLevelSelect;
+    public SteamHighscores.HighscorePreference highscorePreference;
+    public bool camShake;
+    public string language;
+    public bool showRunTimer;
+    public bool showLevelTimer;
+    public bool showDeaths;
+    public bool showSecretsFound;
+    public bool showPauseIcon;
+    public bool spiders;
+    public bool lizzards;
+    public bool bats;
+    public bool rats;
+
+    public GameSettingsData(int timers, int unusedInt, bool adaptiveHints, bool discordSharing, bool oldLevelSelect, SteamHighscores.HighscorePreference highscorePreference, bool camShake, string language, bool showRunTimer, bool showLevelTimer, bool showDeaths, bool showSecretsFound, bool showPauseIcon, bool spiders, bool lizzards, bool bats, bool rats)
+    {
+        this.timers = timers;
+        this.unusedInt = unusedInt;
+        this.adaptiveHints = adaptiveHints;
+        this.discordSharing = discordSharing;
+        this.oldLevelSelect = oldLevelSelect;
+        this.highscorePreference = highscorePreference;
+        this.camShake = camShake;
+        this.language = language;
+        this.showRunTimer = showRunTimer;
+        this.showLevelTimer = showLevelTimer;
+        this.showDeaths = showDeaths;
+        this.showSecretsFound = showSecretsFound;
+        this.showPauseIcon = showPauseIcon;
+        this.spiders = spiders;
+        this.lizzards = lizzards;
+        this.bats = bats;
+        this.rats = rats;
+    }
+
+    /// <summary>
+    /// Needed for XmlSerializer.
+    /// </summary>
+    public GameSettingsData()
+    {
+    }
+}

@@ -245,7 +245,7 @@ public class RalphController : MonoBehaviour
                         Debug.Log(controllerType);
                     }
 
-                    if (controllerType == InputManager.ControllerType.Keyboard || controllerType == InputManager.ControllerType.unknown)
+                    if (controllerType == InputManager.ControllerType.none || controllerType == InputManager.ControllerType.unknown)
                     {
                         popularController = "";
                     }

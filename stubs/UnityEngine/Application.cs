@@ -27,6 +27,7 @@ namespace UnityEngine
         public static void Quit()
         {
             Debug.Log("Application.Quit");
+            EngineLoop.SendToAll("OnApplicationQuit", null);
             EngineLoop.QuitRequested = true;
         }
 

@@ -99,6 +99,7 @@ namespace UnityEngine
         {
             Component component = (Component)Activator.CreateInstance(componentType, true);
             component.AttachTo(this);
+            InitSerializedFields(component);
             if (component is Transform)
             {
                 Transform old = m_Transform;

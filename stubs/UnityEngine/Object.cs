@@ -201,6 +201,38 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>
+        /// As Unity's serializer does for a new script: null serialized strings, arrays, lists, events and
+        /// [Serializable] classes are created empty.
+        /// </summary>
+        internal static void InitSerializedFields(Component component)
+        {
+            for (Type type = component.GetType(); type != null && type.Assembly != typeof(Object).Assembly; type = type.BaseType)
+            {
+                foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    Type t = field.FieldType;
+                    if (!IsSerialized(field) || field.GetValue(component) != null || typeof(Object).IsAssignableFrom(t))
+                    {
+                        continue;
+                    }
+                    if (t == typeof(string))
+                    {
+                        field.SetValue(component, "");
+                    }
+                    else if (t.IsArray)
+                    {
+                        field.SetValue(component, Array.CreateInstance(t.GetElementType(), 0));
+                    }
+                    else if ((t.IsGenericType || typeof(Events.UnityEventBase).IsAssignableFrom(t) || t.IsDefined(typeof(SerializableAttribute), false))
+                        && !t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null)
+                    {
+                        field.SetValue(component, Activator.CreateInstance(t));
+                    }
+                }
+            }
+        }
+
         private static bool IsSerialized(FieldInfo field)
         {
             if (field.IsNotSerialized || field.IsInitOnly || typeof(Delegate).IsAssignableFrom(field.FieldType))
