@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using Steamworks;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -34,9 +35,17 @@ public static class Hub
         Restart();
     }
 
-    /// <summary>A fresh engine that keeps the save folder (a new start of the game).</summary>
+    /// <summary>
+    /// A fresh engine that keeps the save folder (a new start of the game's process: SaveManager and XMLManager
+    /// read the save folder once per process, in static fields).
+    /// </summary>
     public static void Restart()
     {
+        foreach (Type type in new[] { typeof(SaveManager), typeof(XMLManager) })
+        {
+            type.GetField("dataPath", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, Application.persistentDataPath);
+            type.GetField("path", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, "/Saves/");
+        }
         EngineLoop.Reset();
         SteamStandIn.Reset();
         GlobalstatsIO.Reset();
@@ -46,12 +55,12 @@ public static class Hub
     /// <summary>Builds and wakes the CarryoverInfo object; sounds named here go into its AudioManager.</summary>
     public static CarryoverInfo Boot(params string[] sounds)
     {
-        GameObject hud = new GameObject("HUD");
-        ScoreboardTimerView levelView = View(hud, "LevelTimer");
-        ScoreboardTimerView runView = View(hud, "RunTimer");
-
         GameObject go = TestScene.Make("CarryoverInfo", typeof(SteamManager), typeof(InputManager), typeof(AudioManager),
             typeof(TimerManager), typeof(PlayMusic), typeof(SteamCommands), typeof(SkinList), typeof(CarryoverInfo));
+        GameObject hud = new GameObject("HUD");
+        hud.transform.SetParent(go.transform);
+        ScoreboardTimerView levelView = View(hud, "LevelTimer");
+        ScoreboardTimerView runView = View(hud, "RunTimer");
         List<AudioManager.Sound> bank = new List<AudioManager.Sound>();
         foreach (string name in sounds)
         {
@@ -59,10 +68,13 @@ public static class Hub
         }
         go.GetComponent<AudioManager>().sounds = bank.ToArray();
 
-        GameObject levelText = new GameObject("LevelText");
-        LevelText text = levelText.AddComponent<LevelText>();
+        GameObject levelText = TestScene.Make("LevelText", typeof(LevelText));
+        levelText.transform.SetParent(hud.transform);
+        LevelText text = levelText.GetComponent<LevelText>();
         text.theText = new GameObject("Title").AddComponent<Text>();
         text.levelNameText = new GameObject("Name").AddComponent<Text>();
+        text.theText.transform.SetParent(levelText.transform);
+        text.levelNameText.transform.SetParent(levelText.transform);
 
         CarryoverInfo hub = go.GetComponent<CarryoverInfo>();
         hub.timerManager = go.GetComponent<TimerManager>();
@@ -72,6 +84,7 @@ public static class Hub
         hub.HUD = hud.transform;
         hub.Set("levelTimerView", levelView).Set("runTimerView", runView);
         go.SetActive(true);
+        levelText.SetActive(true);
         EngineLoop.Step(1f / 60f);
         return hub;
     }

@@ -182,7 +182,7 @@ namespace UnityEngine
                     {
                         continue;
                     }
-                    if (!IsEnabled(c) || !c.gameObject.activeInHierarchy)
+                    if (!IsEnabled(c) || !c.gameObject.activeInHierarchy || PendingDestroy(c))
                     {
                         continue;
                     }
@@ -381,6 +381,19 @@ namespace UnityEngine
                     }
                 }
             }
+        }
+
+        /// <summary>An object destroyed before its first frame gets no Start.</summary>
+        private static bool PendingDestroy(Component c)
+        {
+            for (Transform t = c.transform; t != null; t = t.parent)
+            {
+                if (destroyQueue.Contains(t.gameObject))
+                {
+                    return true;
+                }
+            }
+            return destroyQueue.Contains(c);
         }
 
         internal static void QueueDestroy(Object obj)
