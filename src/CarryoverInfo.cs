@@ -162,6 +162,7 @@ public class CarryoverInfo : MonoBehaviour
         if (gameplaySettings.discordSharing && discordController != null)
         {
             discordController.InitDiscord();
+            discordController.UpdatePresence("In the menu", true);
             discordStarted = true;
         }
 
@@ -205,7 +206,7 @@ public class CarryoverInfo : MonoBehaviour
 
     public void SaveEverything()
     {
-        saveData = new SaveData(furthestLevel, playerName, (int)timerManager.totalTimer.time, timerManager.runTimer.time, levelDataList, uniqueID, saveData.globalstats_ID, currentLevel, deathsAlltime, deathsThisRun);
+        saveData = new SaveData(furthestLevel, playerName, (int)timerManager.totalTimer.time, timerManager.runTimer.time, levelDataList, uniqueID, GlobalstatsIO.statistic_id, currentLevel, deathsAlltime, deathsThisRun);
         SaveManager.SaveGameData(saveData);
         SaveSettings();
     }
@@ -225,6 +226,7 @@ public class CarryoverInfo : MonoBehaviour
         currentLevel = saveData.currentLevel;
         playerName = saveData.playerName;
         uniqueID = saveData.uniqueID;
+        GlobalstatsIO.statistic_id = saveData.globalstats_ID ?? "";
         levelDataList = saveData.levelDataList;
         deathsAlltime = saveData.totalDeathsAlltime;
         deathsThisRun = saveData.totalDeathsRun;
@@ -251,8 +253,8 @@ public class CarryoverInfo : MonoBehaviour
     }
 
     /// <summary>
-    /// Starts counting totalSeconds. b moves the Discord clock when the level has loaded: the
-    /// first time it fixes the session start, later (a speedrun start) the speedrun clock.
+    /// Starts counting totalSeconds. b starts the Discord speedrun clock when the level has loaded
+    /// (the session clock was fixed at boot).
     /// </summary>
     public void StartOverallTimer(bool b)
     {
