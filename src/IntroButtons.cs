@@ -460,7 +460,7 @@ public class IntroButtons : MonoBehaviour
         CarryoverInfo.Instance.timerManager.runTimer.initiated = false;
         if (level == 1)
         {
-            CarryoverInfo.Instance.timerManager.runTimer.initiated = false;
+            CarryoverInfo.Instance.timerManager.runTimer.initiated = true;
         } else if (level == CarryoverInfo.Instance.furthestLevel && CarryoverInfo.Instance.furthestLevel <= CarryoverInfo.Instance.maxLevel)
         {
             CarryoverInfo.Instance.timerManager.runTimer.initiated = true;
