@@ -43,6 +43,7 @@ public class MenuTests
         EngineLoop.Run(1f);
         Assert.Equal("IntroMenu", SceneManager.GetActiveScene().name);
         Assert.False(GameObject.Find("MainMenuCanvas").GetComponent<CanvasGroup>().interactable);
+        Assert.Equal(expected <= 5 ? PlayMusic.MUSIC_TRACK.world1_1 : PlayMusic.MUSIC_TRACK.world2_2, hub.musicPlayer.currentlyPlaying);
 
         EngineLoop.Run(1.5f);
         Assert.Equal("Level" + expected, SceneManager.GetActiveScene().name);
@@ -54,7 +55,6 @@ public class MenuTests
         Assert.True(hub.enterLevelFromMenu);
         Assert.True(hub.timerManager.levelTimer.initiated);
         Assert.Equal(!won, hub.timerManager.runTimer.initiated);
-        Assert.Equal(expected <= 5 ? PlayMusic.MUSIC_TRACK.world1_1 : PlayMusic.MUSIC_TRACK.world2_2, hub.musicPlayer.currentlyPlaying);
     }
 
     [Fact]
