@@ -218,6 +218,7 @@ public class RalphController : MonoBehaviour
 
         last5Velocity = new Vector2[velsampling * 2];
         last5Magnitude = new float[velsampling * 2];
+        SetSkin(CarryoverInfo.Instance.skinNumber);
         ralphFace.canChange = true;
         ralphLightningRef = GetComponent<RalphLightning>();
 

@@ -67,6 +67,7 @@ public static class Hub
             bank.Add(new AudioManager.Sound { name = name, clip = new AudioClip(name, 2f) });
         }
         go.GetComponent<AudioManager>().sounds = bank.ToArray();
+        go.GetComponent<SkinList>().skinsList.Add(new Faces());
 
         GameObject levelText = TestScene.Make("LevelText", typeof(LevelText));
         levelText.transform.SetParent(hud.transform);

@@ -237,7 +237,6 @@ public class MenuTests
         Hub.NewGame();
         CarryoverInfo hub = Hub.Boot();
         List<Faces> skins = hub.GetComponent<SkinList>().skinsList;
-        skins.Add(new Faces { id = 0 });
         skins.Add(new Faces { id = 1 });
         hub.skinNumber = 1;
         hub.currentLevel = 2;
@@ -247,9 +246,6 @@ public class MenuTests
         EngineLoop.Run(0.5f);
 
         Assert.Same(ralph, hub.contextHints.ralphRef);
-
-        // Nothing in src calls SetSkin: Ralph keeps the face set on him until it is called.
-        ralph.SetSkin(hub.skinNumber);
         Assert.Same(skins[1], ralph.ralphFace);
     }
 

@@ -85,6 +85,9 @@ namespace UnityEngine
             QuitRequested = false;
             Time.Reset();
             Input.Reset();
+            Cursor.visible = true;
+            Cursor.lockState = CursorLockMode.None;
+            Screen.SetSize(1920, 1080);
             SceneManagement.SceneManager.Reset();
         }
 
