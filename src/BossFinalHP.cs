@@ -445,7 +445,7 @@ public class BossFinalHP : MonoBehaviour
 
     /// <summary>
     /// Plays the ending music, records level 34 as reached, and grants the achievement only for a
-    /// deathless run with the run timer active in level 34. It then stops both timers.
+    /// deathless run with the run timer active in level 33. It then stops both timers.
     /// </summary>
     IEnumerator DankEff()
     {
@@ -456,7 +456,7 @@ public class BossFinalHP : MonoBehaviour
             CarryoverInfo.Instance.furthestLevel = 34;
         }
 
-        if (CarryoverInfo.Instance.timerManager.runTimer.initiated && CarryoverInfo.Instance.currentLevel == 34 && CarryoverInfo.Instance.deathsThisRun == 0)
+        if (CarryoverInfo.Instance.timerManager.runTimer.initiated && CarryoverInfo.Instance.currentLevel == 33 && CarryoverInfo.Instance.deathsThisRun == 0)
         {
             CarryoverInfo.Instance.steamCommands.UnlockAchievement("NEW_ACHIEVEMENT_1_2");
         }

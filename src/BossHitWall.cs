@@ -29,6 +29,7 @@ public class BossHitWall : MonoBehaviour
                 doOnce = true;
                 script.shootMove = false;
                 script.startShoot();
+                StartCoroutine(DoOnceWait());
             }
         }
     }

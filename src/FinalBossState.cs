@@ -49,6 +49,7 @@ public class FinalBossState : MonoBehaviour
     private float walkTime;
     private bool canRotate = true;
     private bool shootNext;
+    private int shotsFired;
 
     void Start()
     {
@@ -88,6 +89,7 @@ public class FinalBossState : MonoBehaviour
                 break;
             case BossState.shooting:
                 shootMove = true;
+                shotsFired = 0;
                 break;
             case BossState.intermission:
                 moveInter = true;
@@ -190,8 +192,8 @@ public class FinalBossState : MonoBehaviour
     }
 
     /// <summary>
-    /// Called by BossHitWall when the shooting boss reaches the wall: marks the player's spot with
-    /// a cross, shots times, then walks on.
+    /// Called by BossHitWall when the shooting boss is at the wall (again each time the wall
+    /// re-arms): marks the player's spot with a cross; after shots crosses it walks on.
     /// </summary>
     public void startShoot()
     {
@@ -200,16 +202,14 @@ public class FinalBossState : MonoBehaviour
 
     IEnumerator IE_Shoot()
     {
-        for (int i = 0; i < shots; i++)
-        {
-            GameObject shot = Instantiate(cross, new Vector3(player.position.x, player.position.y, cross.transform.position.z), Quaternion.identity);
-            shot.GetComponent<CrossLastBoss>().StartSeq();
-            yield return new WaitForSeconds(timeBetweenShots);
-            Destroy(shot);
-        }
+        shotsFired++;
+        GameObject shot = Instantiate(cross, new Vector3(player.position.x, player.position.y, cross.transform.position.z), Quaternion.identity);
+        shot.GetComponent<CrossLastBoss>().StartSeq();
+        yield return new WaitForSeconds(timeBetweenShots);
+        Destroy(shot);
 
         // A hit or the ending may have taken over meanwhile.
-        if (currentState == BossState.shooting)
+        if (currentState == BossState.shooting && shotsFired >= shots)
         {
             StartNextState(BossState.walking);
             doingAbility = false;
