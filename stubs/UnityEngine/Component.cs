@@ -63,8 +63,6 @@ namespace UnityEngine
                 }
             }
         }
-
-        public bool isActiveAndEnabled { get { return m_Enabled && gameObject.activeInHierarchy; } }
     }
 
     public class MonoBehaviour : Behaviour
@@ -88,11 +86,6 @@ namespace UnityEngine
         public void StopCoroutine(Coroutine routine)
         {
             EngineLoop.StopCoroutine(routine);
-        }
-
-        public void StopAllCoroutines()
-        {
-            EngineLoop.StopCoroutines(this);
         }
 
         public void Invoke(string methodName, float time)

@@ -20,23 +20,13 @@ namespace UnityEngine
 
         public static bool anyKeyDown { get { return down.Count > 0 || buttonsDown.Count > 0; } }
 
-        public static bool anyKey { get { return held.Count > 0 || buttonsHeld.Count > 0; } }
-
         public static bool GetKey(KeyCode key) { return held.Contains(key); }
 
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
 
         public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
 
-        public static bool GetKey(string name) { return GetKey(ToKeyCode(name)); }
-
         public static bool GetKeyDown(string name) { return GetKeyDown(ToKeyCode(name)); }
-
-        public static bool GetKeyUp(string name) { return GetKeyUp(ToKeyCode(name)); }
-
-        public static bool GetButton(string name) { return buttonsHeld.Contains(name); }
-
-        public static bool GetButtonDown(string name) { return buttonsDown.Contains(name); }
 
         public static bool GetButtonUp(string name) { return buttonsUp.Contains(name); }
 
@@ -55,8 +45,6 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
 
         public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
-
-        public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
 
         public static string[] GetJoystickNames() { return (string[])joystickNames.Clone(); }
 
