@@ -18,15 +18,6 @@ public class AmbienceTests
         return go;
     }
 
-    private static GameObject Player(Vector2 at)
-    {
-        GameObject go = new GameObject("Ralph") { tag = "Player" };
-        go.transform.position = at;
-        go.AddComponent<Rigidbody2D>().gravityScale = 0f;
-        go.AddComponent<BoxCollider2D>();
-        return go;
-    }
-
     private static GameObject Child(GameObject parent, string name, params Type[] components)
     {
         GameObject child = new GameObject(name, components);
@@ -44,7 +35,7 @@ public class AmbienceTests
     {
         EngineLoop.Reset();
         Zone("Matrix", Vector2.zero, typeof(DankMatrixEffect)).SetActive(true);
-        GameObject ralph = Player(new Vector2(5, 0));
+        GameObject ralph = TestScene.Player(new Vector2(5, 0));
         EngineLoop.Run(0.2f);
         Assert.Equal(1f, Time.timeScale);
 
@@ -73,7 +64,7 @@ public class AmbienceTests
         GameObject floor = new GameObject("Floor") { layer = solid };
         floor.transform.position = new Vector3(0, 5.1f, 0);
         floor.AddComponent<BoxCollider2D>().size = new Vector2(4, 1);
-        GameObject ralph = Player(new Vector2(0, 40));
+        GameObject ralph = TestScene.Player(new Vector2(0, 40));
         GameObject go = TestScene.Make("Waterfall", typeof(WaterfallSource));
         go.transform.position = new Vector3(0, 10, 0);
         Child(go, "Sound", typeof(SoundFollow));
@@ -192,7 +183,7 @@ public class AmbienceTests
         close.GetComponent<ObjectActivator>().Set("objToActivate", secret).Set("SetActive", false)
             .Set("notPlayerCollision", true).Set("collisionObject", box);
         close.SetActive(true);
-        GameObject ralph = Player(new Vector2(5, 0));
+        GameObject ralph = TestScene.Player(new Vector2(5, 0));
 
         ralph.transform.position = Vector3.zero;
         EngineLoop.Run(0.1f);

@@ -30,11 +30,7 @@ public class PlatformTests
 
     private static GameObject Player(Vector2 at)
     {
-        GameObject go = new GameObject("Ralph");
-        go.tag = "Player";
-        go.transform.position = at;
-        go.AddComponent<Rigidbody2D>().gravityScale = 0f;
-        go.AddComponent<BoxCollider2D>();
+        GameObject go = TestScene.Player(at);
         go.AddComponent<Gravity>();
         return go;
     }

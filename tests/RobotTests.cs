@@ -25,15 +25,6 @@ public class RobotTests
         return go;
     }
 
-    private static GameObject Player(Vector2 at)
-    {
-        GameObject go = new GameObject("Ralph") { tag = "Player" };
-        go.transform.position = at;
-        go.AddComponent<Rigidbody2D>().gravityScale = 0f;
-        go.AddComponent<BoxCollider2D>();
-        return go;
-    }
-
     // A chasing robot facing right, with the "short curcuit" child its scene object has.
     private static FollowPlayer Robo(Vector2 at, bool go)
     {
@@ -65,7 +56,7 @@ public class RobotTests
     public void TriggeredRobotsTurnAndChaseThePlayer()
     {
         EngineLoop.Reset();
-        GameObject ralph = Player(new Vector2(20, 8));
+        GameObject ralph = TestScene.Player(new Vector2(20, 8));
         FollowPlayer robo = Robo(Vector2.zero, false);
         Trigger(new Vector2(0, 8), robo);
 
@@ -82,7 +73,7 @@ public class RobotTests
     public void ForwardPlayRobotsFlyStraightUntilTheirWaitEnds()
     {
         EngineLoop.Reset();
-        GameObject ralph = Player(new Vector2(20, 8));
+        GameObject ralph = TestScene.Player(new Vector2(20, 8));
         FollowPlayer robo = Robo(Vector2.zero, false);
         robo.goForward = true;
         robo.waitTime = 0.5f;
@@ -102,7 +93,7 @@ public class RobotTests
     public void LightBeamShortsARobotAndKillZonesDestroyThem()
     {
         EngineLoop.Reset();
-        Player(new Vector2(30, 0));
+        TestScene.Player(new Vector2(30, 0));
         Zone("LightBeam", new Vector2(3, 0), new Vector2(1, 4)).SetActive(true);
         Zone("KillZone", new Vector2(3, -6), new Vector2(1, 6), typeof(KillRobo)).SetActive(true);
         FollowPlayer shorted = Robo(Vector2.zero, true);
@@ -162,7 +153,7 @@ public class RobotTests
         GameObject zone = Zone("Spawner", new Vector2(10, 0), Vector2.one, typeof(Slavespawner));
         zone.GetComponent<Slavespawner>().Set("spawnPos", spawnPos).Set("preSpawnPos", preSpawnPos).Set("slave", slave).Set("sprites", sprites);
         zone.SetActive(true);
-        GameObject ralph = Player(new Vector2(20, 0));
+        GameObject ralph = TestScene.Player(new Vector2(20, 0));
         Func<Transform, int> countAt = at => UnityEngine.Object.FindObjectsOfType<SpriteRenderer>()
             .Count(s => s.name == "Slave(Clone)" && s.transform.position == at.position && sprites.Contains(s.sprite));
 
@@ -261,7 +252,7 @@ public class RobotTests
         zone.GetComponent<ChangeRoboSpeed>().robo = walker.gameObject;
         zone.GetComponent<ChangeRoboSpeed>().Set("faceChanger", face);
         zone.SetActive(true);
-        GameObject ralph = Player(new Vector2(0, 10));
+        GameObject ralph = TestScene.Player(new Vector2(0, 10));
 
         EngineLoop.Run(0.2f);
         Assert.Equal(2f, walker.speed);

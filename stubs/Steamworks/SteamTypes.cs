@@ -36,11 +36,6 @@ namespace Steamworks
         {
             return m_SteamAPICall == other.m_SteamAPICall;
         }
-
-        public override string ToString()
-        {
-            return m_SteamAPICall.ToString();
-        }
     }
 
     public struct SteamLeaderboard_t
@@ -51,11 +46,6 @@ namespace Steamworks
         {
             m_SteamLeaderboard = value;
         }
-
-        public override string ToString()
-        {
-            return m_SteamLeaderboard.ToString();
-        }
     }
 
     public struct SteamLeaderboardEntries_t
@@ -65,11 +55,6 @@ namespace Steamworks
         public SteamLeaderboardEntries_t(ulong value)
         {
             m_SteamLeaderboardEntries = value;
-        }
-
-        public override string ToString()
-        {
-            return m_SteamLeaderboardEntries.ToString();
         }
     }
 
