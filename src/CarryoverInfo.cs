@@ -134,7 +134,7 @@ public class CarryoverInfo : MonoBehaviour
         graphicsSettings = XMLManager.LoadGraphicsData();
         Application.targetFrameRate = graphicsSettings.frameRate;
         QualitySettings.vSyncCount = graphicsSettings.vSync ? 1 : 0;
-        Screen.fullScreen = graphicsSettings.fullscreen;
+        Screen.SetResolution(graphicsSettings.resolution.width, graphicsSettings.resolution.height, graphicsSettings.fullscreen, graphicsSettings.resolution.refreshRate);
         Cursor.lockState = graphicsSettings.lockCursor ? CursorLockMode.Confined : CursorLockMode.None;
 
         bool wasEmpty;

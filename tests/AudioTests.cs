@@ -26,7 +26,8 @@ public class AudioTests
         Assert.True(Source(hub, "WorldMusic1-1_1").isPlaying);
         Assert.Equal(0f, Source(hub, "WorldMusic1-1_1").volume);
 
-        // Entering level 6 queues the world's second track: it starts once the first has ended.
+        // Entering level 6 queues the world's second track: it starts once the first has ended, the game paused or not.
+        Time.timeScale = 0f;
         hub.musicPlayer.PlayMusicTrackQueue(PlayMusic.MUSIC_TRACK.world1_2);
         EngineLoop.Run(0.9f);
         Assert.False(Source(hub, "WorldMusic1-2_main").isPlaying);
@@ -35,6 +36,7 @@ public class AudioTests
         Assert.True(Source(hub, "WorldMusic1-2_main").isPlaying);
         Assert.Equal(PlayMusic.MUSIC_TRACK.world1_2, hub.musicPlayer.currentlyPlaying);
         Assert.Equal(2, hub.musicPlayer.currentlyPlayingTrackNum);
+        Time.timeScale = 1f;
 
         // The boss track fades the world track out over 2 s; its main follows the pre clip at full volume.
         hub.musicPlayer.PlayMusicTrack(PlayMusic.MUSIC_TRACK.boss2_pre);

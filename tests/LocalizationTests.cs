@@ -1,5 +1,5 @@
-using System.Collections.Generic;
-using System.IO;
+using System;
+using Steamworks;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -32,29 +32,30 @@ public class LocalizationTests
     }
 
     [Fact]
-    public void TheSavedLanguageChoosesTheFileAtTheNextBoot()
+    public void SteamsChineseIsTheFirstBootsLanguageAndTheSavedOneLater()
     {
         Hub.NewGame();
-        CarryoverInfo hub = Hub.Boot();
-        string language = "testlanguage";
-        LocalizationXMLManager.SaveData(new LocalizationData(new Dictionary<string, string> { { "Level Word", "Nivel" } }), language);
+        SteamStandIn.ClientRunning = true;
+        Environment.SetEnvironmentVariable("STEAM_UI_LANGUAGE", "schinese");
         try
         {
-            Assert.Contains(language, LocalizationXMLManager.GetLanguageFiles());
-            hub.gameplaySettings.language = language;
-            hub.SaveSettings();
-
-            Hub.Restart();
-            Hub.Boot();
-            GameObject label = Label("Level Word");
-            label.SetActive(true);
-            EngineLoop.Step(1f / 60f);
-            Assert.Equal("Nivel", label.GetComponent<Text>().text);
+            Hub.Boot().SaveSettings();
         }
         finally
         {
-            File.Delete(Path.Combine(Application.streamingAssetsPath, "localization", language + ".xml"));
+            Environment.SetEnvironmentVariable("STEAM_UI_LANGUAGE", null);
         }
+
+        Hub.Restart();
+        SteamStandIn.ClientRunning = true;
+        Hub.Boot();
+        GameObject sign = TestScene.Make("Sign", typeof(TextMeshPro), typeof(TextMeshLocalizationLoader));
+        sign.GetComponent<TextMeshLocalizationLoader>().localizationKey = "Level Word";
+        sign.SetActive(true);
+        EngineLoop.Step(1f / 60f);
+        Assert.Equal("关卡", sign.GetComponent<TextMeshPro>().text);
+        // The chinese texts get the smaller font.
+        Assert.Equal(3f, sign.GetComponent<TextMeshPro>().fontSize);
     }
 
     [Fact]
@@ -62,7 +63,7 @@ public class LocalizationTests
     {
         Hub.NewGame();
         CarryoverInfo hub = Hub.Boot();
-        hub.gameplaySettings.language = "chinese";
+        hub.gameplaySettings.language = "klingon";
         hub.SaveSettings();
 
         Hub.Restart();
@@ -73,8 +74,6 @@ public class LocalizationTests
         EngineLoop.Step(1f / 60f);
 
         Assert.Equal("Start Game", sign.GetComponent<TextMeshPro>().text);
-        // The chinese texts get the smaller font.
-        Assert.Equal(3f, sign.GetComponent<TextMeshPro>().fontSize);
         Assert.Equal(4, hub.localizationData.localization.Count);
     }
 

@@ -44,7 +44,7 @@ public class MenuNavigationTests
         Assert.Equal(280f, content.anchoredPosition.y);
 
         Input.SetAxis("Vertical", 0f);
-        Input.SetAxis("Mouse X", 0.3f);
+        Input.SetMousePosition(new Vector3(3f, 0f, 0f));
         EngineLoop.Step(1f / 60f);
         Assert.True(Cursor.visible);
 
@@ -55,9 +55,10 @@ public class MenuNavigationTests
         EngineLoop.Run(0.1f);
         Assert.Equal(1, backClicks);
 
-        Toggle fullscreen = new GameObject("Fullscreen", typeof(Toggle)).GetComponent<Toggle>();
-        new GameObject("FullscreenButton", typeof(ButtonToggler)).GetComponent<ButtonToggler>().ClickToggle(fullscreen);
-        Assert.True(fullscreen.isOn);
+        Toggle bats = new GameObject("Bats", typeof(Toggle)).GetComponent<Toggle>();
+        bats.onValueChanged.AddListener(TestScene.Make("Options", typeof(GameSettingsPanel)).GetComponent<GameSettingsPanel>().ToogleBats);
+        new GameObject("BatsButton", typeof(ButtonToggler)).GetComponent<ButtonToggler>().ClickToggle(bats);
+        Assert.True(CarryoverInfo.Instance.gameplaySettings.bats);
     }
 
     [Fact]

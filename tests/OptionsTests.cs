@@ -8,11 +8,6 @@ using Xunit;
 /// <summary>Jobs 7 (gameplay options) and 8 (graphics options).</summary>
 public class OptionsTests
 {
-    /// <summary>The HUD's layout component (a vertical or horizontal group in the scene).</summary>
-    private class HudLayout : LayoutGroup
-    {
-    }
-
     private static T Control<T>(GameObject parent, string name) where T : Component
     {
         GameObject go = new GameObject(name);
@@ -47,7 +42,7 @@ public class OptionsTests
     /// <summary>The HUD rows the options show and hide, in a level.</summary>
     private static Transform Hud(CarryoverInfo hub)
     {
-        hub.HUD.gameObject.AddComponent<HudLayout>();
+        hub.HUD.gameObject.AddComponent<LayoutGroup>();
         foreach (string row in new[] { "DeathsLevel", "DeathsRun", "SecretFound", "OptionsOpen" })
         {
             new GameObject(row).transform.SetParent(hub.HUD);
@@ -78,11 +73,11 @@ public class OptionsTests
 
         // One timer: the run timer if a run is timed, else the level timer.
         panel.SetTimers(1);
-        Assert.True(hud.GetComponent<HudLayout>().enabled);
+        Assert.True(hud.GetComponent<LayoutGroup>().enabled);
         Assert.False(hud.Find("RunTimer").gameObject.activeSelf);
         Assert.True(hud.Find("LevelTimer").gameObject.activeSelf);
         EngineLoop.Step(1f / 60f);
-        Assert.False(hud.GetComponent<HudLayout>().enabled);
+        Assert.False(hud.GetComponent<LayoutGroup>().enabled);
 
         panel.ToogleDeaths(false);
         panel.ToogleSecretsFound(false);
@@ -103,11 +98,11 @@ public class OptionsTests
         panel.ToggleLevelSelect(true);
         panel.ToogleCamShake(false);
         panel.ToogleAdaptiveHints(false);
-        panel.SetLanguage(0);
-        Assert.Equal("Level", hub.localizationData.localization["Level Word"]);
-        hud.GetComponent<HudLayout>().enabled = true;
+        panel.SetLanguage(panel.languageDropdown.options.FindIndex(o => o.text == "chinese"));
+        Assert.Equal("关卡", hub.localizationData.localization["Level Word"]);
+        hud.GetComponent<LayoutGroup>().enabled = true;
         panel.SaveSettings();
-        Assert.False(hud.GetComponent<HudLayout>().enabled);
+        Assert.False(hud.GetComponent<LayoutGroup>().enabled);
 
         Hub.Restart();
         GameSettingsData kept = Hub.Boot().gameplaySettings;
@@ -119,7 +114,7 @@ public class OptionsTests
         Assert.True(kept.oldLevelSelect);
         Assert.False(kept.camShake);
         Assert.False(kept.adaptiveHints);
-        Assert.Equal("english", kept.language);
+        Assert.Equal("chinese", kept.language);
     }
 
     [Fact]
@@ -198,13 +193,14 @@ public class OptionsTests
 
             // A new boot applies Graphics.xml.
             Hub.Restart();
+            Screen.SetSize(1920, 1080);
             Screen.fullScreen = true;
             QualitySettings.vSyncCount = 0;
             Cursor.lockState = CursorLockMode.Confined;
             Application.targetFrameRate = -1;
             hub = Hub.Boot();
-            Assert.Equal(1280, hub.graphicsSettings.resolution.width);
-            Assert.Equal(720, hub.graphicsSettings.resolution.height);
+            Assert.Equal(1280, Screen.width);
+            Assert.Equal(720, Screen.height);
             Assert.Equal(144, Application.targetFrameRate);
             Assert.False(Screen.fullScreen);
             Assert.Equal(1, QualitySettings.vSyncCount);

@@ -43,7 +43,7 @@ public class TimerTests
     public void WithOneTimerShownTheRunTimerWinsAndTheHiddenLevelTimerKeepsCounting()
     {
         CarryoverInfo hub = LevelScene.Play(2);
-        hub.HUD.gameObject.AddComponent<HudLayout>();
+        hub.HUD.gameObject.AddComponent<LayoutGroup>();
         hub.timerManager.runTimer.initiated = true;
         ScoreboardTimerView levelView = hub.Get<ScoreboardTimerView>("levelTimerView");
         GameSettingsPanel options = TestScene.Make("Options", typeof(GameSettingsPanel)).GetComponent<GameSettingsPanel>();
@@ -82,9 +82,5 @@ public class TimerTests
         EngineLoop.Run(2f);
         Assert.Equal("Too slow!", levelTimer.text.text);
         Assert.Equal("00:00:01", timer.text.text);
-    }
-
-    private class HudLayout : LayoutGroup
-    {
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the LightningBolt asset's LightningBoltScript (DigitalRuby.LightningBolt): Trigger() fires one bolt, recorded (count and endpoints), drawn nowhere.
+// Stand-in for the LightningBolt asset's LightningBoltScript (DigitalRuby.LightningBolt): Trigger() fires one bolt, recorded (count and end point), drawn nowhere.
 using UnityEngine;
 
 namespace DigitalRuby.LightningBolt
@@ -10,14 +10,12 @@ namespace DigitalRuby.LightningBolt
 
         // Not members of the asset: what the last bolts did, for hosts and tests to read.
         public int TriggerCount { get; private set; }
-        public Vector3 LastStart { get; private set; }
         public Vector3 LastEnd { get; private set; }
 
         // One bolt from StartObject (or this object) to EndObject (or this object).
         public void Trigger()
         {
             TriggerCount++;
-            LastStart = StartObject != null ? StartObject.transform.position : transform.position;
             LastEnd = EndObject != null ? EndObject.transform.position : transform.position;
         }
     }

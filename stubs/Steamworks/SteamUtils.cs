@@ -1,11 +1,11 @@
-// Stand-in for Steamworks.NET's SteamUtils: the Steam UI language is English.
+// Stand-in for Steamworks.NET's SteamUtils: the Steam UI language comes from the setting STEAM_UI_LANGUAGE (default english).
 namespace Steamworks
 {
     public static class SteamUtils
     {
         public static string GetSteamUILanguage()
         {
-            return "english";
+            return System.Environment.GetEnvironmentVariable("STEAM_UI_LANGUAGE") ?? "english";
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's AudioSource (UnityEngine): plays nothing; isPlaying from Play() until its clip's length has passed in scaled time, unless looping.
+// Stand-in for Unity's AudioSource (UnityEngine): plays nothing; isPlaying from Play() until its clip's length / |pitch| has passed in real (unscaled) time, unless looping.
 namespace UnityEngine
 {
     public sealed class AudioSource : Behaviour
@@ -13,13 +13,13 @@ namespace UnityEngine
 
         public bool isPlaying
         {
-            get { return started && clip != null && (loop || Time.time - startTime < clip.length); }
+            get { return started && clip != null && (loop || Time.unscaledTime - startTime < clip.length / Mathf.Abs(pitch)); }
         }
 
         public void Play()
         {
             started = true;
-            startTime = Time.time;
+            startTime = Time.unscaledTime;
         }
 
         public void Stop()

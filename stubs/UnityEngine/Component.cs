@@ -1,5 +1,4 @@
 // Stand-in for Unity's UnityEngine.Component, Behaviour and MonoBehaviour: component access, enabling, coroutines, Invoke.
-using System;
 using System.Collections;
 
 namespace UnityEngine
@@ -18,11 +17,9 @@ namespace UnityEngine
 
         public override string name { get { return m_GameObject.name; } set { m_GameObject.name = value; } }
 
-        public string tag { get { return m_GameObject.tag; } set { m_GameObject.tag = value; } }
+        public string tag { get { return m_GameObject.tag; } }
 
         public bool CompareTag(string tag) { return m_GameObject.tag == tag; }
-
-        public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
 
         public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
 
@@ -30,11 +27,7 @@ namespace UnityEngine
 
         public T GetComponentInChildren<T>() { return m_GameObject.GetComponentInChildren<T>(); }
 
-        public T GetComponentInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentInChildren<T>(includeInactive); }
-
         public T[] GetComponentsInChildren<T>() { return m_GameObject.GetComponentsInChildren<T>(); }
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
 
         public T GetComponentInParent<T>() { return m_GameObject.GetComponentInParent<T>(); }
     }

@@ -1,5 +1,6 @@
-// Stand-in for Unity's UnityEngine.Input: keys, buttons, axes, mouse and joystick names, whose state the host sets
-// (SetKey, SetButton, SetAxis, SetMousePosition, SetMouseButton, SetJoystickNames) before stepping the EngineLoop.
+// Stand-in for Unity's UnityEngine.Input: keys, mouse buttons, axes, mouse and joystick names, whose state the host sets
+// (SetKey, SetAxis, SetMousePosition, SetMouseButton, SetJoystickNames) before stepping the EngineLoop; a mouse move shows
+// in the "Mouse X"/"Mouse Y" axes for the next frame (pixels x 0.1, Unity's default sensitivity).
 using System;
 using System.Collections.Generic;
 
@@ -10,15 +11,13 @@ namespace UnityEngine
         private static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> up = new HashSet<KeyCode>();
-        private static readonly HashSet<string> buttonsHeld = new HashSet<string>();
-        private static readonly HashSet<string> buttonsDown = new HashSet<string>();
-        private static readonly HashSet<string> buttonsUp = new HashSet<string>();
         private static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
         private static string[] joystickNames = new string[0];
+        private static bool mouseMoved;
 
         public static Vector3 mousePosition { get; private set; }
 
-        public static bool anyKeyDown { get { return down.Count > 0 || buttonsDown.Count > 0; } }
+        public static bool anyKeyDown { get { return down.Count > 0; } }
 
         public static bool GetKey(KeyCode key) { return held.Contains(key); }
 
@@ -28,7 +27,8 @@ namespace UnityEngine
 
         public static bool GetKeyDown(string name) { return GetKeyDown(ToKeyCode(name)); }
 
-        public static bool GetButtonUp(string name) { return buttonsUp.Contains(name); }
+        // The host presses keys and sets axes; no virtual button is ever released.
+        public static bool GetButtonUp(string name) { return false; }
 
         public static float GetAxis(string name)
         {
@@ -76,23 +76,16 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Host: presses or releases a virtual button of the input settings.</summary>
-        public static void SetButton(string name, bool pressed)
-        {
-            if (pressed && buttonsHeld.Add(name))
-            {
-                buttonsDown.Add(name);
-            }
-            else if (!pressed && buttonsHeld.Remove(name))
-            {
-                buttonsUp.Add(name);
-            }
-        }
-
         /// <summary>Host: sets an axis value (-1..1).</summary>
         public static void SetAxis(string name, float value) { axes[name] = value; }
 
-        public static void SetMousePosition(Vector3 position) { mousePosition = position; }
+        public static void SetMousePosition(Vector3 position)
+        {
+            axes["Mouse X"] = (mouseMoved ? GetAxis("Mouse X") : 0f) + (position.x - mousePosition.x) * 0.1f;
+            axes["Mouse Y"] = (mouseMoved ? GetAxis("Mouse Y") : 0f) + (position.y - mousePosition.y) * 0.1f;
+            mousePosition = position;
+            mouseMoved = true;
+        }
 
         public static void SetMouseButton(int button, bool pressed) { SetKey(KeyCode.Mouse0 + button, pressed); }
 
@@ -102,18 +95,22 @@ namespace UnityEngine
         {
             down.Clear();
             up.Clear();
-            buttonsDown.Clear();
-            buttonsUp.Clear();
+            if (mouseMoved)
+            {
+                axes["Mouse X"] = 0f;
+                axes["Mouse Y"] = 0f;
+                mouseMoved = false;
+            }
         }
 
         internal static void Reset()
         {
             EndFrame();
             held.Clear();
-            buttonsHeld.Clear();
             axes.Clear();
             joystickNames = new string[0];
             mousePosition = Vector3.zero;
+            mouseMoved = false;
         }
     }
 

@@ -1,9 +1,7 @@
-// Stand-in for Unity's Texture (UnityEngine): the base of the texture assets, with their size.
+// Stand-in for Unity's Texture (UnityEngine): the base of the texture assets.
 namespace UnityEngine
 {
     public class Texture : Object
     {
-        public virtual int width { get; set; }
-        public virtual int height { get; set; }
     }
 }

@@ -37,8 +37,6 @@ namespace UnityEngine
 
         public Vector3 localPosition { get { return localPositionField; } set { localPositionField = value; } }
 
-        public Quaternion localRotation { get { return localRotationField; } set { localRotationField = value; } }
-
         public Vector3 localScale { get { return localScaleField; } set { localScaleField = value; } }
 
         public Vector3 position
@@ -53,18 +51,14 @@ namespace UnityEngine
             set { localRotationField = m_Parent == null ? value : Inverse(m_Parent.rotation) * value; }
         }
 
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-
         public Vector3 lossyScale
         {
             get { return m_Parent == null ? localScaleField : Vector3.Scale(m_Parent.lossyScale, localScaleField); }
         }
 
-        public Vector3 right { get { return rotation * Vector3.right; } set { rotation = FromTo(Vector3.right, value); } }
+        public Vector3 right { get { return rotation * Vector3.right; } }
 
         public Vector3 up { get { return rotation * Vector3.up; } set { rotation = FromTo(Vector3.up, value); } }
-
-        public Vector3 forward { get { return rotation * Vector3.forward; } }
 
         public Transform parent
         {
@@ -163,11 +157,6 @@ namespace UnityEngine
         public void Rotate(Vector3 axis, float angle)
         {
             localRotationField = localRotationField * Quaternion.AngleAxis(angle, axis);
-        }
-
-        public void Rotate(Vector3 eulers)
-        {
-            localRotationField = localRotationField * Quaternion.Euler(eulers);
         }
 
         private static float Divide(float a, float b) { return b == 0f ? 0f : a / b; }

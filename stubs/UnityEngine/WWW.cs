@@ -16,11 +16,9 @@ namespace UnityEngine
 
         public WWW(string url)
         {
-            this.url = url;
             request = Task.Run(() => Fetch(Redirect(url)));
         }
 
-        public string url { get; private set; }
         public bool isDone { get { return request.IsCompleted; } }
         public override bool keepWaiting { get { return !isDone; } }
 

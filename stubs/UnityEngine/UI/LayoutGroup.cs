@@ -1,9 +1,9 @@
-// Stand-in for Unity's UI LayoutGroup (UnityEngine.UI): the base of the layout components; lays out nothing.
+// Stand-in for Unity's UI LayoutGroup (UnityEngine.UI): the layout component a scene's object holds; lays out nothing.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public abstract class LayoutGroup : UIBehaviour
+    public class LayoutGroup : UIBehaviour
     {
     }
 }
