@@ -30,7 +30,7 @@ public static class Program
         GameObject hubObject = new GameObject("CarryoverInfo");
         hubObject.SetActive(false);
         foreach (Type type in new[] { typeof(SteamManager), typeof(InputManager), typeof(AudioManager), typeof(TimerManager), typeof(PlayMusic),
-            typeof(SteamCommands), typeof(SkinList), typeof(HighScores), typeof(CarryoverInfo) })
+            typeof(SteamCommands), typeof(SkinList), typeof(ContextHints), typeof(HighScores), typeof(CarryoverInfo) })
         {
             hubObject.AddComponent(type);
         }
@@ -41,6 +41,7 @@ public static class Program
         }
         hubObject.GetComponent<AudioManager>().sounds = sounds.ToArray();
         Set(hubObject.GetComponent<HighScores>(), "scorePanel", new Transform[0]);
+        hubObject.GetComponent<SkinList>().skinsList.Add(new Faces());
 
         Transform hud = Child(hubObject.transform, "HUD");
         LevelText levelText = Child(hud, "LevelText").gameObject.AddComponent<LevelText>();
@@ -52,6 +53,7 @@ public static class Program
         hub.musicPlayer = hubObject.GetComponent<PlayMusic>();
         hub.steamCommands = hubObject.GetComponent<SteamCommands>();
         hub.highscoreRef = hubObject.GetComponent<HighScores>();
+        hub.contextHints = hubObject.GetComponent<ContextHints>();
         hub.levelTextRef = levelText;
         hub.HUD = hud;
         hub.devFeatures = true;

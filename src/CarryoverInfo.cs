@@ -253,13 +253,18 @@ public class CarryoverInfo : MonoBehaviour
     }
 
     /// <summary>
-    /// Starts counting totalSeconds. b starts the Discord speedrun clock when the level has loaded
-    /// (the session clock was fixed at boot).
+    /// Starts counting totalSeconds. b starts a new run: it counts from zero, and the Discord
+    /// speedrun clock starts when the level has loaded (the session clock was fixed at boot).
     /// </summary>
     public void StartOverallTimer(bool b)
     {
         startTimer = true;
         moveDiscordClock |= b;
+        if (b)
+        {
+            totalSeconds = 0;
+            ResetTimer();
+        }
     }
 
     /// <summary>

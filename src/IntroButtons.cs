@@ -126,6 +126,8 @@ public class IntroButtons : MonoBehaviour
         if (SceneManager.GetActiveScene().name == "Level1")
         {
             RestartLevel();
+            // RestartLevel marks the level as entered from the level select; the new run is not.
+            CarryoverInfo.Instance.fromSceneSelect = false;
         }
         else
         {

@@ -12,8 +12,17 @@ public class FinishLevelTests
         hub.deathsLevel = 2;
         GameObject ralph = LevelScene.Ralph(new Vector3(-10f, 0f, 0f));
         LevelScene.Finish(new Vector3(10f, 0f, 0f));
+        GameObject secret = new GameObject("Secret", typeof(SecretCollision));
+        secret.AddComponent<BoxCollider2D>().isTrigger = true;
+        CheckSecretFound sign = new GameObject("SecretSign").AddComponent<CheckSecretFound>();
+        sign.skiltet = sign.gameObject.AddComponent<Image>();
+        sign.skiltet.enabled = false;
         EngineLoop.Run(2f);
+        Assert.False(sign.skiltet.enabled);
 
+        ralph.transform.position = Vector3.zero;
+        EngineLoop.Step(1f / 60f);
+        Assert.True(sign.skiltet.enabled);
         ralph.transform.position = new Vector3(10f, 0f, 0f);
         EngineLoop.Run(0.1f);
         LevelData level = hub.levelDataList[10];
@@ -23,7 +32,10 @@ public class FinishLevelTests
         Assert.Equal(11, hub.currentLevel);
         Assert.Equal(11, hub.furthestLevel);
         bool wasEmpty;
-        Assert.Equal(11, SaveManager.LoadGameData(out wasEmpty).furthestLevel);
+        SaveData saved = SaveManager.LoadGameData(out wasEmpty);
+        Assert.Equal(11, saved.furthestLevel);
+        Assert.True(saved.levelDataList[10].foundSecret);
+        Assert.Equal(1, hub.GetTotalSecretsFound());
         Assert.Equal("Level10", SceneManager.GetActiveScene().name);
 
         EngineLoop.Run(2f);

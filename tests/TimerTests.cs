@@ -15,6 +15,8 @@ public class TimerTests
         hub.timerManager.runTimer.initiated = true;
         hub.deathsThisRun = 4;
         hub.lvl5State = true;
+        hub.StartOverallTimer(false);
+        EngineLoop.Run(2f);
         new GameObject("Scripts").AddComponent<IntroButtons>().RestartSpeedRun();
 
         EngineLoop.Run(1f);
@@ -23,12 +25,17 @@ public class TimerTests
         Assert.True(hub.isSpeedrun);
         Assert.Equal(0, hub.deathsThisRun);
         Assert.False(hub.lvl5State);
+        Assert.InRange(hub.totalSeconds, 0, 1);
         Assert.InRange(hub.timerManager.runTimer.time, 0.9f, 1.1f);
-        Assert.InRange(hub.timerManager.totalTimer.time, 1f, 1.1f);
+        Assert.InRange(hub.timerManager.totalTimer.time, 3f, 3.1f);
         ScoreboardTimerView runView = hub.Get<ScoreboardTimerView>("runTimerView");
         Assert.Equal(hub.timerManager.runTimer.time, runView.targetScore);
         Assert.Matches(@"^0:0(0\.9|1\.0)\d$", runView.GetComponent<Text>().text);
 
+        // Restarted again in Level1, the run goes on to Level2.
+        new GameObject("Scripts").AddComponent<IntroButtons>().RestartSpeedRun();
+        EngineLoop.Run(3f);
+        Assert.False(hub.fromSceneSelect);
         GameObject ralph = LevelScene.Ralph(new Vector3(-10f, 0f, 0f));
         LevelScene.Finish(Vector3.zero);
         EngineLoop.Run(1f);
@@ -36,7 +43,9 @@ public class TimerTests
         EngineLoop.Run(0.1f);
         string[] splits = File.ReadAllLines(Path.Combine(Hub.DataPath, "splits.txt"));
         Assert.Single(splits);
-        Assert.Matches(@"^Level 1-1/00:00:02\.\d/00:00:01\.\d$", splits[0]);
+        Assert.Matches(@"^Level 1-1/00:00:04\.\d/00:00:01\.\d$", splits[0]);
+        EngineLoop.Run(3f);
+        Assert.Equal("Level2", SceneManager.GetActiveScene().name);
     }
 
     [Fact]
