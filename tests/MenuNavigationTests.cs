@@ -82,6 +82,27 @@ public class MenuNavigationTests
         Assert.True(items[2].activeSelf);
     }
 
+    [Fact]
+    public void PadSubmitReleaseEndsEditingTheNameFieldAndKeepsItSelected()
+    {
+        Hub.NewGame();
+        Hub.Boot();
+        EventSystem events = new GameObject("EventSystem", typeof(EventSystem), typeof(StandaloneInputModule)).GetComponent<EventSystem>();
+        GameObject field = TestScene.Make("NameField", typeof(InputField), typeof(KeepPlayerName), typeof(GamepadInputFieldHelper));
+        field.SetActive(true);
+        EngineLoop.Step(1f / 60f);
+        InputField input = field.GetComponent<InputField>();
+        Assert.True(input.isFocused);
+
+        Input.SetAxis("Submit", 1f);
+        EngineLoop.Step(1f / 60f);
+        Assert.True(input.isFocused);
+        Input.SetAxis("Submit", 0f);
+        EngineLoop.Step(1f / 60f);
+        Assert.False(input.isFocused);
+        Assert.Same(field, events.currentSelectedGameObject);
+    }
+
     /// <summary>A Steam leaderboard button, the non-Steam highscore button and the button shown once the game is won.</summary>
     private static GameObject[] MenuItems()
     {

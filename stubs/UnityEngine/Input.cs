@@ -1,6 +1,7 @@
 // Stand-in for Unity's UnityEngine.Input: keys, mouse buttons, axes, mouse and joystick names, whose state the host sets
 // (SetKey, SetAxis, SetMousePosition, SetMouseButton, SetJoystickNames) before stepping the EngineLoop; a mouse move shows
-// in the "Mouse X"/"Mouse Y" axes for the next frame (pixels x 0.1, Unity's default sensitivity).
+// in the "Mouse X"/"Mouse Y" axes for the next frame (pixels x 0.1, Unity's default sensitivity). An axis is also a virtual
+// button, held while not 0: GetButtonUp answers true for the frame after the host sets it from non-zero back to 0.
 using System;
 using System.Collections.Generic;
 
@@ -12,6 +13,7 @@ namespace UnityEngine
         private static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> up = new HashSet<KeyCode>();
         private static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
+        private static readonly HashSet<string> buttonsUp = new HashSet<string>();
         private static string[] joystickNames = new string[0];
         private static bool mouseMoved;
 
@@ -27,8 +29,7 @@ namespace UnityEngine
 
         public static bool GetKeyDown(string name) { return GetKeyDown(ToKeyCode(name)); }
 
-        // The host presses keys and sets axes; no virtual button is ever released.
-        public static bool GetButtonUp(string name) { return false; }
+        public static bool GetButtonUp(string name) { return buttonsUp.Contains(name); }
 
         public static float GetAxis(string name)
         {
@@ -76,8 +77,15 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Host: sets an axis value (-1..1).</summary>
-        public static void SetAxis(string name, float value) { axes[name] = value; }
+        /// <summary>Host: sets an axis value (-1..1); back to 0 from another value releases its virtual button.</summary>
+        public static void SetAxis(string name, float value)
+        {
+            if (value == 0f && GetAxis(name) != 0f)
+            {
+                buttonsUp.Add(name);
+            }
+            axes[name] = value;
+        }
 
         public static void SetMousePosition(Vector3 position)
         {
@@ -95,6 +103,7 @@ namespace UnityEngine
         {
             down.Clear();
             up.Clear();
+            buttonsUp.Clear();
             if (mouseMoved)
             {
                 axes["Mouse X"] = 0f;
