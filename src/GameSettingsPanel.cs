@@ -241,9 +241,9 @@ public class GameSettingsPanel : MonoBehaviour
         // stored.
         if (CarryoverInfo.Instance.HUD != null)
         {
-            // FindObjectsOfType skips inactive objects, so turning hiding off cannot reactivate
-            // creatures hidden earlier in this scene.
-            Spider[] spids = FindObjectsOfType<Spider>();
+            // Inactive objects are searched too, so turning hiding off reactivates creatures
+            // hidden earlier in this scene.
+            Spider[] spids = FindObjectsOfType<Spider>(true);
             foreach (Spider spid in spids)
             {
                 spid.gameObject.SetActive(!spiders);
@@ -258,7 +258,7 @@ public class GameSettingsPanel : MonoBehaviour
 
         if (CarryoverInfo.Instance.HUD != null)
         {
-            Lizzard[] lizzs = FindObjectsOfType<Lizzard>();
+            Lizzard[] lizzs = FindObjectsOfType<Lizzard>(true);
             foreach (Lizzard lizz in lizzs)
             {
                 lizz.gameObject.SetActive(!lizzards);
@@ -272,7 +272,7 @@ public class GameSettingsPanel : MonoBehaviour
 
         if (CarryoverInfo.Instance.HUD != null)
         {
-            Bat[] ba = FindObjectsOfType<Bat>();
+            Bat[] ba = FindObjectsOfType<Bat>(true);
             foreach (Bat bat in ba)
             {
                 bat.gameObject.SetActive(!bats);
@@ -286,7 +286,7 @@ public class GameSettingsPanel : MonoBehaviour
 
         if (CarryoverInfo.Instance.HUD != null)
         {
-            Rat[] rts = FindObjectsOfType<Rat>();
+            Rat[] rts = FindObjectsOfType<Rat>(true);
             foreach (Rat rt in rts)
             {
                 rt.gameObject.SetActive(!rats);
@@ -373,7 +373,6 @@ public class GameSettingsPanel : MonoBehaviour
 
         CarryoverInfo.Instance.steamCommands.UnlockAchievement("NEW_ACHIEVEMENT_1_24");
         robots.isOn = false;
-        roboClick = false;
         roboButton.interactable = true;
         robots.interactable = true;
         eventSystem.SetSelectedGameObject(roboButton.gameObject);
@@ -387,6 +386,7 @@ public class GameSettingsPanel : MonoBehaviour
             yield return new WaitForEndOfFrame();
         }
         robotForToggle.anchoredPosition = startingPos;
+        roboClick = false;
     }
 
     #endregion

@@ -131,6 +131,9 @@ public class IntroButtons : MonoBehaviour
         }
         else
         {
+            // Reached from the pause panel too, which RestartLevel's fade path closes for Level1.
+            if (CarryoverInfo.Instance.optionsPanelOpen)
+                CloseOptions();
             SceneManager.LoadScene("Level1");
         }
     }
@@ -167,7 +170,8 @@ public class IntroButtons : MonoBehaviour
             // part.
             if (CarryoverInfo.Instance.levelDataList[i].bestTime < 3601f)
             {
-                float bestTime = CarryoverInfo.Instance.levelDataList[i].bestTime;
+                // Rounded to the tenth shown first, so 59.97 carries into the next minute.
+                float bestTime = Mathf.Round(CarryoverInfo.Instance.levelDataList[i].bestTime * 10) / 10;
                 
                 // Example: bestTime 125.4 gives minutes "02" and seconds "05.4", shown as "Best:
                 // 02:05.4".

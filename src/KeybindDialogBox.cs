@@ -57,10 +57,12 @@ public class KeybindDialogBox : MonoBehaviour
             Button buttonBtn = go.transform.Find("KeyboardButton").GetComponent<Button>();
             Button controllerBtn = go.transform.Find("ControllerButton").GetComponent<Button>();
 
+            buttonBtn.onClick.RemoveAllListeners();
             buttonBtn.onClick.AddListener(() =>
             {
                 StartRebindFor(keyFeature, 0, false);
             });
+            controllerBtn.onClick.RemoveAllListeners();
             controllerBtn.onClick.AddListener(() =>
             {
                 StartRebindFor(keyFeature, 1, false);
@@ -100,6 +102,7 @@ public class KeybindDialogBox : MonoBehaviour
             //on button clicks, set some value so that the next keyevent is reserved for rebinding
             Button controllerBtn = go.transform.Find("ControllerButton").GetComponent<Button>();
 
+            controllerBtn.onClick.RemoveAllListeners();
             controllerBtn.onClick.AddListener(() =>
             {
                 StartRebindFor(keyFeature, 1, true);

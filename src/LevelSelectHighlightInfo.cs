@@ -72,6 +72,8 @@ public class LevelSelectHighlightInfo : MonoBehaviour
     private string TimeString(float time)
     {
         string text = "";
+        // Rounded to the tenth shown first, so 59.97 carries into the next minute.
+        time = Mathf.Round(time * 10) / 10;
         float minutes = Mathf.Floor(time % 216000f / 3600f);
         string seconds = Mathf.Floor(time % 3600f / 60f).ToString("00");
         string ticks = (time % 60f).ToString("00.0");

@@ -63,8 +63,8 @@ public class LevelText : MonoBehaviour
     {
         theText.color = Color.clear;
         levelNameText.color = Color.clear;
-        // transWhite comes from Color.clear, so it is transparent black with alpha 0.
-        transWhite = theText.color;
+        // transWhite is the original colour with alpha 0, so the fade only lowers the alpha.
+        transWhite = originalColor;
         transWhite.a = 0f;
     }
 }

@@ -17,12 +17,11 @@ public class LevelTimer : MonoBehaviour
         {
             theTime += Time.deltaTime * speed;
 
-            hours = Mathf.Floor((theTime % 216000) / 3600).ToString("00");
-            minutes = Mathf.Floor((theTime % 3600) / 60).ToString("00");
-            seconds = (theTime % 60).ToString("00.0");
-
-            text.text = minutes + ":" + seconds;
-            timeString = text.text;
+            // Rounded to the tenth shown first, so 59.97 carries into the next minute.
+            float time = Mathf.Round(theTime * 10) / 10;
+            hours = Mathf.Floor((time % 216000) / 3600).ToString("00");
+            minutes = Mathf.Floor((time % 3600) / 60).ToString("00");
+            seconds = (time % 60).ToString("00.0");
 
             if (text != null)
             {

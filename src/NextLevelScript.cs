@@ -38,6 +38,8 @@ public class NextLevelScript : MonoBehaviour
 	private IEnumerator LoadNewScene()
 	{
 		CarryoverInfo.Instance.checkpointUsed = false;
+		// Kept for the quick-finish check below, which runs after the timer restarts for the next level.
+		float finishedLevelTime = CarryoverInfo.Instance.timerManager.levelTimer.time;
 		// A zero level time means the timer never ran, so no best time is saved.
 		if (CarryoverInfo.Instance.timerManager.levelTimer.time > 0f)
 		{
@@ -237,8 +239,8 @@ public class NextLevelScript : MonoBehaviour
 				CarryoverInfo.Instance.steamCommands.UnlockAchievement("NEW_ACHIEVEMENT_1_1");
 			}
 		}
-		// Level timer is tested after the possible Reset above, so it reads the new level's time.
-		if (CarryoverInfo.Instance.timerManager.levelTimer.initiated && CarryoverInfo.Instance.timerManager.levelTimer.time < 30f)
+		// A zero time means the timer never ran, as above.
+		if (CarryoverInfo.Instance.timerManager.levelTimer.initiated && finishedLevelTime > 0f && finishedLevelTime < 30f)
 		{
 			CarryoverInfo.Instance.steamCommands.UnlockAchievement("NEW_ACHIEVEMENT_1_26");
 		}

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
 
-public class OnPointerSelectLevel : MonoBehaviour
+public class OnPointerSelectLevel : MonoBehaviour, IPointerEnterHandler
 {
     private EventSystem eventSystem;    
     // Start is called before the first frame update

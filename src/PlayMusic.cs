@@ -268,6 +268,18 @@ public class PlayMusic : MonoBehaviour
                 if (!audioManager.IsPlaying(trackStrings[music]))
                     audioManager.PlayToStop(trackStrings[music]);
                 break;
+            case MUSIC_TRACK.boss3_part1_pre:
+                currentlyPlayingWorldNum = 0;
+                if (!audioManager.IsPlaying(trackStrings[MUSIC_TRACK.boss3_part1_main]) && !audioManager.IsPlaying(trackStrings[MUSIC_TRACK.boss3_part1_pre]))
+                {
+                    audioManager.PlayToStop(trackStrings[music]);
+                    currentlyPlayingString = trackStrings[music];
+                    audioToCheckForPlaying = audioManager.getSound(currentlyPlayingString);
+                    startedPlaying = true;
+
+                    PlayMusicTrackQueue(MUSIC_TRACK.boss3_part1_main, false, false);
+                }
+                break;
             case MUSIC_TRACK.boss3_part2_pre:
                 currentlyPlayingWorldNum = 0;
                 // Checks both pre and main so a repeat request in either stage does not restart

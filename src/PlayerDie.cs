@@ -71,6 +71,7 @@ public class PlayerDie : MonoBehaviour
             // Level1.
             if (SceneManager.GetActiveScene().name != "Level1" && !isDying)
             {
+                gameObject.tag = "Untagged";
                 Die(DeathType.None);
             };
         }

@@ -30,10 +30,11 @@ public class Timer : MonoBehaviour
             if (!pause)
             {
                 theTime += Time.deltaTime * speed;
-                hours = Mathf.Floor((theTime % 216000.0f) / 3600.0f).ToString("00");
-                minutes = Mathf.Floor((theTime % 3600.0f) / 60).ToString("00");
-                // Whole seconds only here; "00" rounds, so 59.6 s can show as "60".
-                seconds = (theTime % 60).ToString("00");
+                // Whole seconds only here, rounded first, so 59.6 s carries into the next minute.
+                float time = Mathf.Round(theTime);
+                hours = Mathf.Floor((time % 216000.0f) / 3600.0f).ToString("00");
+                minutes = Mathf.Floor((time % 3600.0f) / 60).ToString("00");
+                seconds = (time % 60).ToString("00");
                 text.text = hours + ":" + minutes + ":" + seconds;
                 timeString = text.text;
             }

@@ -74,6 +74,8 @@ public class TimerObject
 
     public string TimeString()
     {
+        // Rounded to the tenth shown first, so 59.97 carries into the next minute.
+        float time = Mathf.Round(this.time * 10) / 10;
         string hours = Mathf.Floor((time % 216000.0f) / 3600f).ToString("00");
         string minutes = Mathf.Floor((time % 3600.0f) / 60).ToString("00");
         string seconds = (time % 60).ToString("00.0");

@@ -57,7 +57,8 @@ public class UpdateLevelSelect : MonoBehaviour
                 //display the Best Time if it is under an hour
                 if (CarryoverInfo.Instance.levelDataList[buttonIndex].bestTime < 3601)
                 {
-                    float t = CarryoverInfo.Instance.levelDataList[buttonIndex].bestTime;
+                    // Rounded to the tenth shown first, so 59.97 carries into the next minute.
+                    float t = Mathf.Round(CarryoverInfo.Instance.levelDataList[buttonIndex].bestTime * 10) / 10;
                     // Formats seconds as mm:ss.s, e.g. 125.4 gives "02:05.4".
                     string minutes = Mathf.Floor(t % 3600 / 60).ToString("00");
                     string seconds = (t % 60).ToString("00.0");
@@ -110,7 +111,7 @@ public class UpdateLevelSelect : MonoBehaviour
                         nav.selectOnDown = bonusButton.GetComponent<Button>();
                         LevelPanel.GetChild(30).GetComponent<Button>().navigation = nav;
                     }
-                    if (buttonIndex >= 3)
+                    if (door != null)
                         door.gameObject.SetActive(false);
                 }
                 else

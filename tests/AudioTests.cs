@@ -17,7 +17,7 @@ public class AudioTests
     {
         Hub.NewGame();
         CarryoverInfo hub = Hub.Boot("WorldMusic1-1_main", "WorldMusic1-1_1", "WorldMusic1-1_2",
-            "WorldMusic1-2_main", "WorldMusic1-2_1", "WorldMusic1-2_2", "BossMusic2_pre", "BossMusic2_main");
+            "WorldMusic1-2_main", "WorldMusic1-2_1", "WorldMusic1-2_2", "BossMusic2_pre", "BossMusic2_main", "BossMusic3_p1_pre", "BossMusic3_p1_main");
 
         hub.musicPlayer.PlayMusicTrack(PlayMusic.MUSIC_TRACK.world1_1);
         EngineLoop.Run(1f);
@@ -51,6 +51,11 @@ public class AudioTests
         Assert.True(Source(hub, "BossMusic2_main").isPlaying);
         Assert.Equal(1f, Source(hub, "BossMusic2_main").volume);
         Assert.Equal(PlayMusic.MUSIC_TRACK.boss2_main, hub.musicPlayer.currentlyPlaying);
+
+        // The last boss's first pre leads into its main the same way.
+        hub.musicPlayer.PlayMusicTrack(PlayMusic.MUSIC_TRACK.boss3_part1_pre);
+        EngineLoop.Run(2.2f);
+        Assert.True(Source(hub, "BossMusic3_p1_main").isPlaying);
     }
 
     [Fact]

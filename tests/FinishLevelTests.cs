@@ -1,3 +1,4 @@
+using Steamworks;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -49,6 +50,25 @@ public class FinishLevelTests
     }
 
     [Fact]
+    public void OnlyALevelFinishedWithinThirtySecondsEarnsTheQuickFinish()
+    {
+        CarryoverInfo hub = LevelScene.Play(10, true);
+        bool unlocked;
+        for (int level = 10; level <= 11; level++)
+        {
+            GameObject ralph = LevelScene.Ralph(new Vector3(-10f, 0f, 0f));
+            LevelScene.Finish(new Vector3(10f, 0f, 0f));
+            EngineLoop.Step(1f / 60f);
+            hub.timerManager.levelTimer.time = level == 10 ? 31f : 29f;
+            ralph.transform.position = new Vector3(10f, 0f, 0f);
+            EngineLoop.Run(2.2f);
+            Assert.Equal("Level" + (level + 1), SceneManager.GetActiveScene().name);
+            SteamUserStats.GetAchievement("NEW_ACHIEVEMENT_1_26", out unlocked);
+            Assert.Equal(level == 11, unlocked);
+        }
+    }
+
+    [Fact]
     public void ReplayFromLevelSelectKeepsTheBetterTimeAndGoesBackToTheSelect()
     {
         CarryoverInfo hub = LevelScene.Play(5);
@@ -93,9 +113,10 @@ public class FinishLevelTests
 internal static class LevelScene
 {
     /// <summary>A new game in the given level, its level timer running.</summary>
-    public static CarryoverInfo Play(int level)
+    public static CarryoverInfo Play(int level, bool steam = false)
     {
         Hub.NewGame();
+        SteamStandIn.ClientRunning = steam;
         CarryoverInfo hub = Hub.Boot();
         hub.currentLevel = level;
         hub.furthestLevel = level;

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -148,6 +149,11 @@ public class LevelSelectTests
         Assert.Same(Level("BonusLevelPanel", 1).GetComponent<Button>(), Level("LevelPanel", 30).GetComponent<Button>().navigation.selectOnDown);
         Assert.NotNull(GameObject.Find("InfoButton"));
         Assert.Equal(33, CountActive("LevelPanel"));
+
+        // Every secret opens all eleven; the last has no door.
+        Enter(34, Enumerable.Range(1, 33).ToArray());
+        Assert.Equal(11, CountActive("BonusLevelPanel"));
+        Assert.Equal("Level33", EventSystem.current.currentSelectedGameObject.name);
     }
 
     [Fact]
@@ -171,7 +177,7 @@ public class LevelSelectTests
         Assert.Equal(hub.localizationData.localization["Won Lvl Label"], Info("Stats/Secret/Text"));
 
         // Pointing at a button selects it.
-        Level("LevelPanel", 4).GetComponent<OnPointerSelectLevel>().OnPointerEnter(null);
+        Level("LevelPanel", 4).GetComponent<IPointerEnterHandler>().OnPointerEnter(null);
         Assert.Equal("Level5", EventSystem.current.currentSelectedGameObject.name);
     }
 

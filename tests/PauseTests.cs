@@ -98,6 +98,14 @@ public class PauseTests
         Assert.True(hub.isSpeedrun);
         Assert.True(hub.timerManager.runTimer.initiated);
         Assert.True(hub.timerManager.levelTimer.initiated);
+
+        // Restarting the run from the panel outside Level1 closes the panel too.
+        pause = PauseScene();
+        pause.OpenOptions();
+        pause.RestartSpeedRun();
+        Assert.Equal(1f, Time.timeScale);
+        Assert.False(hub.timerManager.runTimer.paused);
+        Assert.Equal(hub.graphicsSettings.frameRate, Application.targetFrameRate);
     }
 
     [Fact]

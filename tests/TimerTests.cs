@@ -88,6 +88,10 @@ public class TimerTests
         Assert.Equal("00:00:01", timer.text.text);
 
         timer.pause = true;
+        levelTimer.paused = true;
+        EngineLoop.Run(0.5f);
+        Assert.Equal("59:58.5", levelTimer.text.text);
+        levelTimer.paused = false;
         EngineLoop.Run(2f);
         Assert.Equal("Too slow!", levelTimer.text.text);
         Assert.Equal("00:00:01", timer.text.text);

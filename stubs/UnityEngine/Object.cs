@@ -68,15 +68,20 @@ namespace UnityEngine
 
         public static T[] FindObjectsOfType<T>() where T : Object
         {
-            return FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
+            return FindObjectsOfType<T>(false);
         }
 
-        public static Object[] FindObjectsOfType(Type type)
+        public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object
+        {
+            return FindObjectsOfType(typeof(T), includeInactive).Cast<T>().ToArray();
+        }
+
+        public static Object[] FindObjectsOfType(Type type, bool includeInactive = false)
         {
             List<Object> found = new List<Object>();
             foreach (GameObject go in EngineLoop.Objects)
             {
-                if (!go.activeInHierarchy)
+                if (!includeInactive && !go.activeInHierarchy)
                 {
                     continue;
                 }
