@@ -68,6 +68,8 @@ public class Credits_TimePosition : MonoBehaviour
                     text.text = "Personal new best! Number " + pLeaderboardEntry.m_nGlobalRank + " worldwide";
                 } else if(CarryoverInfo.Instance.steamCommands.uploadingScore == SteamCommands.UploadingScoreStatus.oldScoreBetter) {
                     text.text = "You current best position is " + pLeaderboardEntry.m_nGlobalRank + " in the world"; 
+                } else {
+                    text.text = "Your score failed to upload";
                 }
             } else {
                 text.text = "You current best position is " + pLeaderboardEntry.m_nGlobalRank + " in the world";

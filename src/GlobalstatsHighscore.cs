@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -14,6 +15,7 @@ public class GlobalstatsHighscore : MonoBehaviour {
 
     private Transform[] highscoreEntries;
     private Transform[] localHighscoreEntries;
+    private List<Outline> outlines = new List<Outline>();
 
     private void Awake() {
         // Rows are made once in Awake, then only their text is rewritten in OnEnable.
@@ -90,7 +92,10 @@ public class GlobalstatsHighscore : MonoBehaviour {
         localScorePanel.GetChild(real_better_ranks).Find("Position").GetComponent<Text>().text = localBoard.user_rank.rank + ". ";
         localScorePanel.GetChild(real_better_ranks).Find("Name").GetComponent<Text>().text = localBoard.user_rank.name;
         localScorePanel.GetChild(real_better_ranks).Find("Time").GetComponent<Text>().text = (TimeString(float.Parse(localBoard.user_rank.value) / 1000)); // from miliseconds to seconds
-        // Adds new Outline components on every enable, so outlines build up on repeat visits.
+        // The outlines of an earlier opening go first, so only the player's rows of this one are outlined.
+        foreach (Outline outline in outlines)
+            Destroy(outline);
+        outlines.Clear();
         OutlineScore(localScorePanel.GetChild(n_better_ranks - offset));
 
 
@@ -100,9 +105,9 @@ public class GlobalstatsHighscore : MonoBehaviour {
         OutlineScore(yourScore);
         if (localBoard.worse_ranks.data.Length != 0)
         {
-            // Worse ranks start on the row after the player; the loop count is cut by offset, so
-            // fewer worse ranks show when many better ones came back.
-            for (int i = 0; i < localBoard.worse_ranks.data.Length - offset; i++)
+            // Worse ranks start on the row after the player; the first three, the ones nearest the
+            // player, are shown.
+            for (int i = 0; i < Mathf.Min(localBoard.worse_ranks.data.Length, 3); i++)
             {
                 localScorePanel.GetChild(i + real_better_ranks+1).Find("Position").GetComponent<Text>().text = localBoard.worse_ranks.data[i].rank + ". ";
                 localScorePanel.GetChild(i + real_better_ranks+1).Find("Name").GetComponent<Text>().text = localBoard.worse_ranks.data[i].name;
@@ -127,6 +132,7 @@ public class GlobalstatsHighscore : MonoBehaviour {
             Outline outline = child.gameObject.AddComponent<Outline>();
             outline.effectColor = color;
             outline.effectDistance = new Vector2(2.5f, -2);
+            outlines.Add(outline);
             
         }
     }

@@ -18,6 +18,7 @@ public class HighScores : MonoBehaviour {
     [SerializeField]
     GameObject highscoreTextField;
     Transform[] highscoreEntries;
+    List<Outline> outlines = new List<Outline>();
 
     private void Start()
     {
@@ -26,7 +27,7 @@ public class HighScores : MonoBehaviour {
         for (int i = 0; i < panelLength; i++)
         {
             int startEntry = numOfScoresToShow / panelLength * i;
-            int limit = numOfScoresToShow / panelLength * (i + 1);
+            int limit = i == panelLength - 1 ? numOfScoresToShow : numOfScoresToShow / panelLength * (i + 1);
             for (int j = startEntry; j < limit; j++)
             {
                 GameObject tempHighscore = Instantiate(highscoreTextField, scorePanel[i]);
@@ -83,6 +84,10 @@ public class HighScores : MonoBehaviour {
     // Called from other script
     public void DownloadNewHighscores()
     {
+        // The outlines of an earlier download go first, so only the player's rows of this one are outlined.
+        foreach (Outline outline in outlines)
+            Destroy(outline);
+        outlines.Clear();
         StartCoroutine(DownloadHighscoresFromDatabase());
     }
 
@@ -264,6 +269,10 @@ public class HighScores : MonoBehaviour {
                     HighscoreEntry[] hs1 = FormatHighScores(www2.text);
                     uploadAndGetPositionResult = hs1[0].position;
                 }
+                else
+                {
+                    uploadAndGetPositionResult = -2;
+                }
             }
             else
             {
@@ -321,6 +330,7 @@ public class HighScores : MonoBehaviour {
                 Outline childOutline = child.gameObject.AddComponent<Outline>();
                 childOutline.effectColor = new Color(0, 0, 0.7f);
                 childOutline.effectDistance = new Vector2(2.5f, -2f);
+                outlines.Add(childOutline);
             }
         }
     }
@@ -337,11 +347,12 @@ public class HighScores : MonoBehaviour {
             // Splits into username & guid and time
             string[] entryInfo = entries[i].Split(new char[] { '|' });
 
-            string[] usernameAndGUID = entryInfo[0].Split(new char[] { '_' });
-            string username = usernameAndGUID[0];
+            // The GUID follows the last '_', since the username may hold '_' itself
+            int guidSplit = entryInfo[0].LastIndexOf('_');
+            string username = guidSplit < 0 ? entryInfo[0] : entryInfo[0].Substring(0, guidSplit);
             string uniqueID = "";
-            if (usernameAndGUID.Length > 1)
-                uniqueID = usernameAndGUID[1];
+            if (guidSplit >= 0)
+                uniqueID = entryInfo[0].Substring(guidSplit + 1);
 
             int place = int.Parse(entryInfo[1]);
             int seconds = int.Parse(entryInfo[5]) + 1;

@@ -18,7 +18,7 @@ public static class LocalizationXMLManager
         {
             XmlSerializer xml = new XmlSerializer(typeof(LocalizationData)); //serialize
             FileStream file = new FileStream(dataPath + path + language + ext, FileMode.Open); //open file with the same filename and extension
-            XmlReaderSettings settings = new XmlReaderSettings { DtdProcessing = DtdProcessing.Ignore, XmlResolver = null };
+            XmlReaderSettings settings = new XmlReaderSettings { DtdProcessing = DtdProcessing.Ignore, XmlResolver = null, CloseInput = true };
             using (XmlReader reader = XmlReader.Create(file, settings))
             {
                 data = xml.Deserialize(reader) as LocalizationData;

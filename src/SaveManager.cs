@@ -1,5 +1,7 @@
 using System.IO;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using System.Collections.Generic;
 using System;
@@ -40,9 +42,10 @@ public static class SaveManager
         if (File.Exists(dataPath + path + filename + ext))
         {
             BinaryFormatter formatter = new BinaryFormatter();
-            FileStream file = File.Open(dataPath + path + filename + ext, FileMode.Open);
-            SaveData data = formatter.Deserialize(file) as SaveData;
-            file.Close();
+            formatter.Binder = new SaveDataBinder();
+            SaveData data;
+            using (FileStream file = File.Open(dataPath + path + filename + ext, FileMode.Open))
+                data = formatter.Deserialize(file) as SaveData;
             wasEmpty = false;
             return data;
         }
@@ -71,6 +74,30 @@ public static class SaveManager
         }
         File.Delete(dataPath + path + filename + ext);
         Debug.Log("Saves deleted");
+    }
+}
+
+/// <summary>
+/// Lets the formatter make only the types a save holds; a save file holding any other type is refused.
+/// </summary>
+class SaveDataBinder : SerializationBinder
+{
+    static readonly Type[] saveTypes = { typeof(SaveData), typeof(LevelData), typeof(Dictionary<int, LevelData>), EqualityComparer<int>.Default.GetType(), typeof(KeyValuePair<int, LevelData>), typeof(Guid) };
+
+    public override Type BindToType(string assemblyName, string typeName)
+    {
+        foreach (Type type in saveTypes)
+        {
+            if (WithoutAssemblies(type.FullName) == WithoutAssemblies(typeName))
+                return type;
+        }
+        throw new SerializationException("A save file holds no " + typeName);
+    }
+
+    // Assembly names and versions differ between runtimes (mscorlib, System.Private.CoreLib), so only type names are compared.
+    static string WithoutAssemblies(string typeName)
+    {
+        return Regex.Replace(typeName, @",[^\[\]]*\]", "]");
     }
 }
 

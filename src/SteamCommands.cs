@@ -61,12 +61,18 @@ public class SteamCommands : MonoBehaviour
     }
 
     /// <summary>
-    /// Compares the number of achievements defined for the app, not the number unlocked, against
-    /// 34.
+    /// Compares the number of achievements the player has unlocked against 34.
     /// </summary>
     public bool HasAllAchievement()
     {
-        return SteamUserStats.GetNumAchievements() >= 34;
+        uint unlocked = 0;
+        for (uint i = 0; i < SteamUserStats.GetNumAchievements(); i++)
+        {
+            bool achieved;
+            if (SteamUserStats.GetAchievement(SteamUserStats.GetAchievementName(i), out achieved) && achieved)
+                unlocked++;
+        }
+        return unlocked >= 34;
     }
 
     #endregion
@@ -95,6 +101,9 @@ public class SteamCommands : MonoBehaviour
                 // Stored in a field because the download callback compares against it later.
                 this.scoreToUpload = scoreToUpload;
                 uploadingScore = UploadingScoreStatus.uploading;
+                // Each new request gets its own retries; a retry from OnLeaderboardFindResult keeps
+                // counting.
+                failConnectCount = 0;
                 GetLeaderBoard(leaderBoardName);
             }
         }
@@ -125,9 +134,6 @@ public class SteamCommands : MonoBehaviour
     {
         if (SteamManager.Initialized)
         {
-            // Resets the retry counter on every lookup. A retry from OnLeaderboardFindResult also
-            // comes through here, so the counter is zeroed before that callback increments it.
-            failConnectCount = 0;
             lastCalledLeaderBoardName = leaderboardName;
             SteamAPICall_t SteamAPICall_Leaderboard = SteamUserStats.FindLeaderboard(leaderboardName);
             OnLeaderboardFindResultCallResult.Set(SteamAPICall_Leaderboard);

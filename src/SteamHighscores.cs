@@ -286,8 +286,8 @@ public class SteamHighscores : MonoBehaviour
         if (useShortTimeFormat)
         {
             // The short format is minutes:seconds.milliseconds. Example: 83.45 gives "01:23.450".
-            // Times above 3601 s show text instead.
-            if (time < 3601.0f)
+            // Times of an hour or more show text instead.
+            if (time < 3600.0f)
             {
                 string sec = Mathf.Floor((time % 3600.0f) / 60).ToString("00");
                 // ToString uses the current culture, so the decimal separator can vary.

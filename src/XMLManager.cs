@@ -73,11 +73,10 @@ public static class XMLManager
         {
             //Open the file to read it in
             var serializer = new XmlSerializer(typeof(SettingsData));
-            var stream = new FileStream(dataPath + path + filename + ext, FileMode.Open);
             // DTD processing is prohibited and no resolver is set, so the file cannot pull in
             // external entities.
-            settingsData = serializer.Deserialize(XmlReader.Create(stream, new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null })) as SettingsData;
-            stream.Close();
+            using (var stream = new FileStream(dataPath + path + filename + ext, FileMode.Open))
+                settingsData = serializer.Deserialize(XmlReader.Create(stream, new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null })) as SettingsData;
         }
         else
         {
@@ -115,9 +114,8 @@ public static class XMLManager
         if (File.Exists(dataPath + path + graphicsName + ext))
         {
             var serializer = new XmlSerializer(typeof(GraphicsSettingsData));
-            var stream = new FileStream(dataPath + path + graphicsName + ext, FileMode.Open);
-            graphicsData = serializer.Deserialize(XmlReader.Create(stream, new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null })) as GraphicsSettingsData;
-            stream.Close();
+            using (var stream = new FileStream(dataPath + path + graphicsName + ext, FileMode.Open))
+                graphicsData = serializer.Deserialize(XmlReader.Create(stream, new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null })) as GraphicsSettingsData;
         }
 
         else

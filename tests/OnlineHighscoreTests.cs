@@ -65,10 +65,10 @@ public class OnlineHighscoreTests : IDisposable
     }
 
     /// <summary>The highscore scene's "Script" object; its HighScores becomes the hub's highscoreRef.</summary>
-    private static HighScores Script(CarryoverInfo hub, Transform panel)
+    private static HighScores Script(CarryoverInfo hub, params Transform[] panels)
     {
         GameObject go = TestScene.Make("Script", typeof(HighScores));
-        go.GetComponent<HighScores>().Set("numOfScoresToShow", 4).Set("scorePanel", new[] { panel }).Set("highscoreTextField", EngineLoop.MakePrefab(Row("Row")));
+        go.GetComponent<HighScores>().Set("numOfScoresToShow", 4).Set("scorePanel", panels).Set("highscoreTextField", EngineLoop.MakePrefab(Row("Row")));
         go.SetActive(true);
         hub.highscoreRef = go.GetComponent<HighScores>();
         return hub.highscoreRef;
@@ -101,12 +101,15 @@ public class OnlineHighscoreTests : IDisposable
         return Text(row, "Position") + Text(row, "Name") + " " + Text(row, "Time");
     }
 
-    private static List<string> Rows(Transform panel)
+    private static List<string> Rows(params Transform[] panels)
     {
         List<string> rows = new List<string>();
-        for (int i = 0; i < panel.childCount; i++)
+        foreach (Transform panel in panels)
         {
-            rows.Add(Line(panel.GetChild(i)));
+            for (int i = 0; i < panel.childCount; i++)
+            {
+                rows.Add(Line(panel.GetChild(i)));
+            }
         }
         return rows;
     }
@@ -178,6 +181,27 @@ public class OnlineHighscoreTests : IDisposable
         Assert.False(hub.userNameChanged);
         Assert.Equal("", Get("Max_" + hub.uniqueID));
         Assert.StartsWith("Neo_" + hub.uniqueID + "|99750|", Get("Neo_" + hub.uniqueID));
+    }
+
+    [Fact]
+    public void RowsFillPanelsThatDoNotDivideThemAndANameHoldingUnderscoresIsTheirOwn()
+    {
+        Hub.NewGame();
+        CarryoverInfo hub = Hub.Boot();
+        hub.playerName = "Zed_Z";
+        Put("Ann_1", 200);
+        Put("Bob_2", 300);
+        Put("Cid_3", 400);
+        Put("Zed_Z_" + hub.uniqueID, 250);
+        Transform[] panels = { new GameObject("Left").transform, new GameObject("Middle").transform, new GameObject("Right").transform };
+        Script(hub, panels);
+
+        Transform yourScore = Row("YourScore").transform;
+        TestScene.Make("List", typeof(DownloadAndDisplay)).SetActive(true);
+        Until(() => Line(yourScore) != " " && Line(panels[0].GetChild(0)) != " ");
+        Assert.Equal(new[] { "1. Ann 0:03:20", "2. Zed_Z 0:04:10", "3. Bob 0:05:00", "4. Cid 0:06:40" }, Rows(panels));
+        Assert.NotNull(panels[1].GetChild(0).Find("Name").GetComponent<Outline>());
+        Assert.NotNull(yourScore.Find("Name").GetComponent<Outline>());
     }
 
     [Fact]

@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
 using Steamworks;
 using UnityEngine;
 using Xunit;
@@ -34,6 +37,11 @@ public class SaveAndSettingsTests
         Assert.Equal(1, hub.GetTotalSecretsFound());
         // The total play time is saved in whole seconds.
         Assert.InRange(hub.timerManager.totalTimer.time, 90f, 90.1f);
+
+        // A save file holding any other type is refused.
+        using (FileStream file = File.Create(Path.Combine(Hub.DataPath, "Saves", "SavedGame.mrs")))
+            new BinaryFormatter().Serialize(file, new List<string> { "Ada" });
+        Assert.Throws<SerializationException>(() => SaveManager.LoadGameData(out _));
     }
 
     [Fact]

@@ -96,6 +96,15 @@ public class SteamTests
         EngineLoop.Run(0.5f);
         Assert.Equal(SteamCommands.UploadingScoreStatus.oldScoreBetter, steam.uploadingScore);
         Assert.Equal(new[] { "Player 52000" }, Board("Level3"));
+
+        // A board Steam does not find is looked up three more times; then the upload fails and the queue moves on.
+        SteamStandIn.MissBoard("Level9");
+        steam.GetLeaderboardAndUploadScore(40000, "Level9");
+        steam.GetLeaderboardAndUploadScore(45000, "Level4");
+        EngineLoop.Run(1f);
+        Assert.Equal(SteamCommands.UploadingScoreStatus.failed, steam.uploadingScore);
+        EngineLoop.Run(3f);
+        Assert.Equal(new[] { "Player 45000" }, Board("Level4"));
     }
 
     [Fact]
@@ -110,6 +119,14 @@ public class SteamTests
         bool unlocked;
         SteamUserStats.GetAchievement("NEW_ACHIEVEMENT_1_16", out unlocked);
         Assert.True(unlocked);
+
+        // All achievements means 34 unlocked ones, not 34 known to Steam.
+        for (int i = 0; i < 34; i++)
+            hub.steamCommands.IndicateAchievementProgress("NEW_ACHIEVEMENT_2_" + i, 1, 2);
+        Assert.False(hub.steamCommands.HasAllAchievement());
+        for (int i = 0; i < 33; i++)
+            hub.steamCommands.UnlockAchievement("NEW_ACHIEVEMENT_2_" + i);
+        Assert.True(hub.steamCommands.HasAllAchievement());
     }
 
     [Fact]

@@ -1,4 +1,4 @@
-// Test controls of the Steamworks stand-in (no Steamworks.NET counterpart): the client switch, a reset, other players' scores.
+// Test controls of the Steamworks stand-in (no Steamworks.NET counterpart): the client switch, a reset, other players' scores, boards not found.
 using System.Collections.Generic;
 
 namespace Steamworks
@@ -13,6 +13,7 @@ namespace Steamworks
 
         internal static readonly Dictionary<ulong, string> personaNames = new Dictionary<ulong, string>();
         internal static readonly HashSet<ulong> friends = new HashSet<ulong>();
+        internal static readonly HashSet<string> missingBoards = new HashSet<string>();
 
         // Forgets achievements, boards, pending results and other players; switches the client off.
         public static void Reset()
@@ -20,6 +21,7 @@ namespace Steamworks
             ClientRunning = false;
             personaNames.Clear();
             friends.Clear();
+            missingBoards.Clear();
             SteamUserStats.Reset();
             SteamAPI.Reset();
             CallResult.Reset();
@@ -42,6 +44,12 @@ namespace Steamworks
             if (isFriend)
                 friends.Add(id);
             SteamUserStats.SetScore(leaderboardName, id, score);
+        }
+
+        // FindLeaderboard answers this board as not found until the next Reset.
+        public static void MissBoard(string leaderboardName)
+        {
+            missingBoards.Add(leaderboardName);
         }
     }
 }

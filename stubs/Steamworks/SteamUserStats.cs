@@ -44,15 +44,23 @@ namespace Steamworks
             return (uint)achievements.Count;
         }
 
+        // In the order the achievements became known; "" past the end.
+        public static string GetAchievementName(uint iAchievement)
+        {
+            return iAchievement < achievements.Count ? achievements.Keys.ElementAt((int)iAchievement) : "";
+        }
+
         public static bool StoreStats()
         {
             return true;
         }
 
-        // Finds the board by name, creating it when missing.
+        // Finds the board by name, creating it when missing; a name in SteamStandIn.missingBoards is not found.
         public static SteamAPICall_t FindLeaderboard(string pchLeaderboardName)
         {
             LeaderboardFindResult_t result = new LeaderboardFindResult_t();
+            if (SteamStandIn.missingBoards.Contains(pchLeaderboardName))
+                return SteamAPI.Post(result);
             result.m_hSteamLeaderboard = new SteamLeaderboard_t((ulong)BoardIndex(pchLeaderboardName) + 1);
             result.m_bLeaderboardFound = 1;
             return SteamAPI.Post(result);
