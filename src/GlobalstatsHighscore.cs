@@ -140,7 +140,9 @@ public class GlobalstatsHighscore : MonoBehaviour {
     public string TimeString(float time)
     {
         string outString;
-        // Builds hh:mm:ss.s from seconds; 3725.4 gives "01:02:05.4". Hours wrap at 60.
+        // Builds hh:mm:ss.s from seconds; 3725.4 gives "01:02:05.4". Hours wrap at 60. Rounded to
+        // the tenth shown first, so 59.97 carries into the next minute.
+        time = Mathf.Round(time * 10) / 10;
         outString = Mathf.Floor((time % 216000) / 3600).ToString("00");
         outString += ":" + Mathf.Floor((time % 3600) / 60).ToString("00");
         outString += ":" + (time % 60).ToString("00.0");

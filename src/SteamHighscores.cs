@@ -302,7 +302,8 @@ public class SteamHighscores : MonoBehaviour
         else
         {
             // Long format. Example: 3725.3 s gives "01:02:05.3". Hours wrap at 216000 s (60
-            // hours).
+            // hours). Rounded to the tenth shown first, so 59.97 carries into the next minute.
+            time = Mathf.Round(time * 10) / 10;
             string hours = Mathf.Floor((time % 216000.0f) / 3600f).ToString("00");
             string minutes = Mathf.Floor((time % 3600.0f) / 60).ToString("00");
             string seconds = (time % 60).ToString("00.0");
