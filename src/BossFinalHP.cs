@@ -68,10 +68,10 @@ public class BossFinalHP : MonoBehaviour
 
     private void FixedUpdate()
     {
-        // Debug shortcut: with dev features on, pressing E zeroes the earlier phases so the next
+        // Debug shortcut: with dev features on, holding E zeroes the earlier phases so the next
         // contact goes straight to the final hit. Because hpPhase1 becomes -1, not 0, LoseHP skips
-        // the intermission branch.
-        if (CarryoverInfo.Instance.devFeatures && Input.GetKeyDown("e"))
+        // the intermission branch. The key is read as held, which every physics step sees.
+        if (CarryoverInfo.Instance.devFeatures && Input.GetKey("e"))
         {
             hpStart = -1;
             hpPhase1 = -1;

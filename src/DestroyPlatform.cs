@@ -258,9 +258,9 @@ public class DestroyPlatform : MonoBehaviour
         Vector3Int steppo;
 
         Quaternion rotation = transform.rotation;
-        // Only exact right angles are handled; any other angle starts from bounds.min and counts
-        // upward.
-        int angle = (int)rotation.eulerAngles.z;
+        // The angle is rounded to whole degrees, so a right angle read back as 89.9999 still
+        // counts as 90; any other angle starts from bounds.min and counts upward.
+        int angle = Mathf.RoundToInt(rotation.eulerAngles.z);
         switch (angle)
         {
             default:

@@ -86,9 +86,9 @@ public class LightFlicker : MonoBehaviour
             }
 
             float waitFactor;
-            // A target at or below 0.5 alpha counts as the dim end, so the next target is near the
-            // start alpha; otherwise it goes back near fadeToAlpha.
-            if (destinationColor.a <= 0.5f)
+            // A target nearer fadeToAlpha than the start alpha counts as the dim end, so the next
+            // target is near the start alpha; otherwise it goes back near fadeToAlpha.
+            if (Mathf.Abs(destinationColor.a - fadeToAlpha) <= Mathf.Abs(destinationColor.a - startAlpha))
             {
                 waitFactor = Mathf.Clamp(Random.Range(startAlpha - 0.05f, startAlpha + 0.05f), (float)0, (float)1);
             }

@@ -181,7 +181,7 @@ public class Lizzard : MonoBehaviour, ICritter
         startPos = transform.position;
         float fleeingDistance = distance;
         // The sideways offset is up to 40 percent of the distance either way.
-        Vector2 randomOffset = new Vector2(0, Random.Range(distance * 0.4f, distance * -0.4f));
+        float randomOffset = Random.Range(distance * 0.4f, distance * -0.4f);
         Vector2 randomWalkToPos = (dir * fleeingDistance) + -1 * Vector2.Perpendicular(dir) * randomOffset;
         targetPos = startPos + randomWalkToPos;
         targetCurvePos = (startPos + (randomWalkToPos / Random.Range(1.5f, 2.5f) + (-1 * Vector2.Perpendicular(randomWalkToPos) * -(randomOffset * Random.Range(0.3f, 0.8f)))));
@@ -194,7 +194,7 @@ public class Lizzard : MonoBehaviour, ICritter
             (startPos - targetCurvePos).normalized, lizzardDirectionOptions, Vector2.Distance(startPos, targetCurvePos),
             solidLayer) > 0) && count < 10)
         {
-            randomOffset = new Vector2(0, Random.Range(distance * 0.4f, distance * -0.4f));
+            randomOffset = Random.Range(distance * 0.4f, distance * -0.4f);
             randomOffset *= count;
             randomWalkToPos = (dir * fleeingDistance) + -1 * Vector2.Perpendicular(dir) * randomOffset;
             targetPos = startPos + randomWalkToPos;
@@ -202,9 +202,9 @@ public class Lizzard : MonoBehaviour, ICritter
             count++;
         }
 
-        // Nine or more tries means no free path was found, so the lizard turns in place until the
-        // time runs out.
-        if (count >= 9)
+        // A count of 10 means every retry was used up, so the lizard turns in place until the time
+        // runs out.
+        if (count >= 10)
         {
             currentState = LizzardState.rotating;
         }

@@ -60,7 +60,7 @@ public class Magnet : MonoBehaviour
         arrowColor = effectColor;
         particleSystemRenderer = upwardsEffect.GetComponent<Renderer>();
 
-        angle = transform.rotation.eulerAngles.z;
+        angle = Mathf.Round(transform.rotation.eulerAngles.z);
 
         // If both collider kinds are enabled, the last one in component order decides the magnet
         // type.

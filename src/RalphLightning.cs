@@ -88,7 +88,7 @@ public class RalphLightning : MonoBehaviour
         defaultSkin = transform.Find("Sprite").GetComponent<SpriteRenderer>().sprite;
         // The destination marker gets parented to moving platforms during a teleport, so it can be
         // destroyed with them and is recreated in Fire when missing.
-        destinationObject = Instantiate(new GameObject("TPDestination"));
+        destinationObject = new GameObject("TPDestination");
         lightningBoltInst = Instantiate(lightningBoltPrefab);
         teleportBoltInst = Instantiate(teleportBoltPrefab);
 
@@ -176,8 +176,9 @@ public class RalphLightning : MonoBehaviour
         {
             if (raycastHits.Length != 0)
             {
-                // Hits tagged WaterPass are assumed to come first in the hit array, and their
-                // count becomes the index of the first real hit.
+                // The bolt passes through the WaterPass hits before the nearest other hit; their
+                // count becomes the index of the first real hit. A fan of only WaterPass hits
+                // has no real hit.
                 int passingThroughwater = 0;
                 for (int i = 0; i < raycastHits.Length; i++)
                 {
@@ -185,6 +186,14 @@ public class RalphLightning : MonoBehaviour
                     {
                         passingThroughwater++;
                     }
+                    else
+                    {
+                        break;
+                    }
+                }
+                if (passingThroughwater == raycastHits.Length)
+                {
+                    continue;
                 }
                 int stepCorrection = passingThroughwater;
                 int doSteps = 1;
@@ -335,7 +344,7 @@ public class RalphLightning : MonoBehaviour
                                         teleportDestination = new Vector3(teleportDestination.x, teleportDestination.y, ralphRef.transform.position.z);
                                         if (destinationObject == null)
                                         {
-                                            destinationObject = Instantiate(new GameObject("TPDestination"));
+                                            destinationObject = new GameObject("TPDestination");
                                         }
                                         destinationObject.transform.position = teleportDestination;
                                         // Parenting the marker to the platform keeps the
@@ -450,7 +459,12 @@ public class RalphLightning : MonoBehaviour
             Fire(transform.position, queueTeleportPosition);
         }
         useQueueTeleport = false;
-        StartCoroutine(IE_BackToNormalTimeScale(0.2f));
+        // A queued shot that started another teleport keeps the slow motion; that travel's own
+        // end restores it.
+        if (!disabled)
+        {
+            StartCoroutine(IE_BackToNormalTimeScale(0.2f));
+        }
     }
 
     /// <summary>

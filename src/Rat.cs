@@ -150,11 +150,11 @@ public class Rat : MonoBehaviour, ICritter
                     float angle = Mathf.Atan2(downCast.normal.x, downCast.normal.y) * Mathf.Rad2Deg;
                     SetVelocity();
 
-                    // Under reversed gravity the hit normal points down, so 180 is added to keep
-                    // the same slope reading.
+                    // Under reversed gravity the hit normal points down, so the reversed normal is
+                    // read to keep the same slope reading; a flat ceiling gives 0.
                     if (gravity.currentDirection.y > 0)
                     {
-                        angle += 180;
+                        angle = Mathf.Atan2(-downCast.normal.x, -downCast.normal.y) * Mathf.Rad2Deg;
                     }
 
                     // Jumps of 55 degrees or more, such as at sharp corners, are ignored, so the
@@ -187,9 +187,10 @@ public class Rat : MonoBehaviour, ICritter
 
     private IEnumerator IE_Achivment()
     {
-        // The rat leaves its layer, and the short wait lets OnTriggerStay2D on the enlarged circle
-        // report the player before ralphWatching is checked.
+        // The rat leaves its layer, and the flag is cleared so the short wait lets OnTriggerStay2D
+        // on the enlarged circle report a player inside it now before ralphWatching is checked.
         gameObject.layer = LayerMask.NameToLayer("Default");
+        ralphWatching = false;
         yield return new WaitForSeconds(.05f);
         if(ralphWatching)
         {
@@ -323,8 +324,8 @@ public class Rat : MonoBehaviour, ICritter
     {
         if (collision.gameObject.CompareTag("Player"))
         {
-            // This class never clears the flag, so once the player has been inside the trigger it
-            // stays true.
+            // Only IE_Achivment clears the flag, so until then it stays true once the player has
+            // been inside the trigger.
             ralphWatching = true;
         }
     }

@@ -48,7 +48,7 @@ public class Spider : MonoBehaviour, ICritter
                 transform.Rotate(Vector3.forward, randomPositiveNegative * rotationSpeed * Time.deltaTime);
                 break;
             case SpiderState.walking:
-                transform.Translate(transform.up * Time.deltaTime, Space.Self);
+                transform.Translate(Vector3.up * Time.deltaTime, Space.Self);
                 break;
         }
     }

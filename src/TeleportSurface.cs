@@ -56,10 +56,13 @@ public class TeleportSurface : MonoBehaviour
     {
         if (surfaceType == SurfaceType.box)
         {
+            // The pieces are children of this transform, so their world-unit offsets and their
+            // widths are divided by its x scale, keeping each piece one unit wide.
+            Vector3 pieceScale = new Vector3(1 / transform.localScale.x, 1, 1);
             // Exact float comparison; widths below 2 other than exactly 1 spawn no pieces.
             if (size.x == 1)
             {
-                GameObject.Instantiate(MiddlePiece, this.transform);
+                GameObject.Instantiate(MiddlePiece, this.transform).transform.localScale = pieceScale;
                 return;
             }
             else if (size.x >= 2)
@@ -67,10 +70,12 @@ public class TeleportSurface : MonoBehaviour
                 GameObject left = GameObject.Instantiate(LeftPiece, this.transform);
                 // End pieces sit (width - 1) / 2 from the centre, e.g. width 4 puts them at -1.5
                 // and 1.5.
-                left.transform.localPosition = new Vector2(-((size.x - 1) / 2), 0);
+                left.transform.localPosition = new Vector2(-((size.x - 1) / 2) * pieceScale.x, 0);
+                left.transform.localScale = pieceScale;
 
                 GameObject right = GameObject.Instantiate(RightPiece, this.transform);
-                right.transform.localPosition = new Vector2((size.x - 1) / 2, 0);
+                right.transform.localPosition = new Vector2((size.x - 1) / 2 * pieceScale.x, 0);
+                right.transform.localScale = pieceScale;
 
                 if (size.x > 2)
                 {
@@ -79,7 +84,8 @@ public class TeleportSurface : MonoBehaviour
                     for (int x = 0; x <= size.x - 3; x++)
                     {
                         GameObject middle = GameObject.Instantiate(MiddlePiece, this.transform);
-                        middle.transform.localPosition = new Vector2(-((size.x - 1) / 2) + 1 + x, 0);
+                        middle.transform.localPosition = new Vector2((-((size.x - 1) / 2) + 1 + x) * pieceScale.x, 0);
+                        middle.transform.localScale = pieceScale;
                     }
                 }
             }
@@ -88,9 +94,9 @@ public class TeleportSurface : MonoBehaviour
         else if (surfaceType == SurfaceType.circle)
         {
             GameObject gfx = GameObject.Instantiate(CirclePiece, this.transform);
-            // Bounds are centred at zero, so the piece sits on the parent's origin, scaled by
-            // radius times scale.
-            Vector2 circleSize = new Vector2(circle.radius * transform.localScale.x, circle.radius * transform.localScale.y);
+            // Bounds are centred at zero, so the piece sits on the parent's origin, scaled by the
+            // radius; as a child it takes on the parent's scale as well.
+            Vector2 circleSize = new Vector2(circle.radius, circle.radius);
             Bounds boundCheck = new Bounds(Vector3.zero, circleSize);
             
 

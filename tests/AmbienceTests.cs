@@ -129,6 +129,10 @@ public class AmbienceTests
         GameObject lamp = TestScene.Make("Lamp", typeof(SpriteRenderer), typeof(LightFlicker));
         ParticleSystem dust = Child(lamp, "Dust", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
         lamp.SetActive(true);
+        // A lamp that dims only to 0.7 comes back up as well.
+        GameObject soft = TestScene.Make("SoftLamp", typeof(SpriteRenderer), typeof(LightFlicker));
+        soft.GetComponent<LightFlicker>().fadeToAlpha = 0.7f;
+        soft.SetActive(true);
         GameObject machine = TestScene.Make("MachineLight", typeof(SpriteRenderer), typeof(MechanicalLightFlicker));
         SpriteRenderer glow = Child(machine, "Glow", typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
         glow.enabled = false;
@@ -141,6 +145,8 @@ public class AmbienceTests
 
         float dimmest = 1f;
         float brightestAfter = 0f;
+        float softDimmest = 1f;
+        float softBrightestAfter = 0f;
         bool blinked = false;
         bool buzzed = false;
         for (int i = 0; i < 360; i++)
@@ -151,11 +157,17 @@ public class AmbienceTests
             {
                 brightestAfter = Mathf.Max(brightestAfter, lampLight.color.a);
             }
+            softDimmest = Mathf.Min(softDimmest, soft.GetComponent<SpriteRenderer>().color.a);
+            if (softDimmest < 0.78f)
+            {
+                softBrightestAfter = Mathf.Max(softBrightestAfter, soft.GetComponent<SpriteRenderer>().color.a);
+            }
             blinked |= !bulb.enabled && glow.enabled && !sparks.enabled;
             buzzed |= buzz.isPlaying;
         }
         Assert.InRange(dimmest, 0.43f, 0.57f);
         Assert.True(brightestAfter > 0.92f);
+        Assert.True(softBrightestAfter > 0.92f);
         Assert.Equal(lampLight.color.a, dust.colorOverLifetime.color.color.a, 0.05f);
         Assert.True(blinked);
         Assert.True(buzzed);

@@ -62,6 +62,40 @@ public class CritterTests
     }
 
     [Fact]
+    public void TurnedSpiderWalksAheadAndRatOnASlopedCeilingTiltsWithIt()
+    {
+        Hub.NewGame();
+        RalphScene.Boot(2);
+        Spider spider = null;
+        Rat rat = null;
+        RalphScene.Load("Level2", () =>
+        {
+            // A ceiling whose underside above the rat slopes by 30 degrees.
+            GameObject rock = new GameObject("Rock") { layer = RalphScene.Solid };
+            rock.transform.position = new Vector2(-10f, 0.4f + 17.32f);
+            rock.AddComponent<CircleCollider2D>().radius = 20f;
+            rat = Walker<Rat>(Vector2.zero).Set("solidLayer", (LayerMask)(1 << RalphScene.Solid));
+            spider = Critter<Spider>(new Vector2(30f, 0f));
+            spider.transform.rotation = Quaternion.Euler(0f, 0f, 90f);
+            RalphScene.Ralph(new Vector2(60f, 0f));
+        });
+        Gravity gravity = rat.GetComponent<Gravity>();
+        for (int i = 0; i < 420 && rat.transform.rotation.eulerAngles.z == 0f; i++)
+        {
+            gravity.Pull(Vector2.up);
+            EngineLoop.Step(1f / 60f);
+        }
+        Assert.Equal(30f, rat.transform.rotation.eulerAngles.z, 1);
+
+        // Just started walking, which lasts at least a second.
+        Assert.True(RalphScene.RunUntil(() => spider.Get<object>("currentState").ToString() == "walking"
+            && Time.time - spider.Get<float>("lastTime") < 0.1f, 10f));
+        Vector3 at = spider.transform.position;
+        EngineLoop.Step(1f / 60f);
+        Assert.True(Vector3.Dot((spider.transform.position - at).normalized, spider.transform.up) > 0.99f);
+    }
+
+    [Fact]
     public void PhobiaOptionsHideTheirCritters()
     {
         Hub.NewGame();

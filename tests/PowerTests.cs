@@ -107,6 +107,7 @@ public class PowerTests
         {
             // Tall and wide targets, so Ralph's fall between the shots keeps them in the bolt's line.
             machine = Machine("Machine", new Vector2(4f, 0f), new Vector2(1f, 10f));
+            RalphScene.Block("WaterBehind", new Vector2(7f, 0f), new Vector2(1f, 10f), "WaterPass");
             orb = RalphScene.Block("Orb", new Vector2(-4f, 0f), new Vector2(1f, 10f), "LightningORB").AddComponent<LightningORB>();
             orb.gameObject.AddComponent<SpriteRenderer>();
             orb.Set("numberOfStates", 2).Set("modeSprites", new[] { new Sprite("Red"), new Sprite("Blue") });
@@ -142,8 +143,9 @@ public class PowerTests
         EngineLoop.Run(0.5f);
         Assert.InRange(arm.transform.rotation.eulerAngles.z, 40f, 50f);
 
-        // Nothing in reach: the bolt runs its full length of 7.
+        // Nothing but water in reach: the bolt runs its full length of 7.
         Vector2 from = ralph.transform.position;
+        RalphScene.Block("Water", from + Vector2.down * 4f, new Vector2(2f, 1f), "WaterPass");
         RalphScene.Click(1, from + Vector2.down * 4f);
         Assert.InRange(bolt.LastEnd.y, from.y - 7.5f, from.y - 6.9f);
         Assert.Equal(4, bolt.TriggerCount);
@@ -155,12 +157,21 @@ public class PowerTests
         Hub.NewGame();
         CarryoverInfo hub = RalphScene.Boot(2, magnet: true, teleport: true);
         RalphController ralph = null;
+        GameObject wall = null;
         RalphScene.Load("Level2", () =>
         {
-            RalphScene.Block("TeleportSurface", new Vector2(5f, 0f), new Vector2(1f, 6f), "Teleport");
+            // 1.5 by 1, scaled 4 along x and turned upright: a wall 1 wide and 6 high, in one-unit pieces.
+            wall = RalphScene.Block("TeleportSurface", new Vector2(5f, 0f), new Vector2(1.5f, 1f), "Teleport");
+            wall.transform.localScale = new Vector3(4f, 1f, 1f);
+            wall.transform.rotation = Quaternion.Euler(0f, 0f, 90f);
+            wall.AddComponent<TeleportSurface>().Set("LeftPiece", RalphScene.Prefab("Left")).Set("RightPiece", RalphScene.Prefab("Right"))
+                .Set("MiddlePiece", RalphScene.Prefab("Middle"));
             ralph = RalphScene.Ralph(Vector2.zero);
         });
         EngineLoop.Run(0.2f);
+        Transform top = wall.transform.Find("Right(Clone)");
+        Assert.Equal(2.5f, top.position.y, 2);
+        Assert.Equal(1f, top.lossyScale.x, 2);
         Rigidbody2D body = ralph.GetComponent<Rigidbody2D>();
         Vector2 fall = body.velocity;
         RalphLightning lightning = ralph.GetComponent<RalphLightning>();

@@ -96,6 +96,21 @@ public class TilemapTests
             Assert.Same(Rock, map.GetTile(new Vector3Int(3, 3, 0)));
             Assert.Same(Rock, map.GetTile(new Vector3Int(4, 1, 0)));
         }
+
+        // Turned a quarter (read back as 89.9999) to carve upward, it clears the row at its front's top corner.
+        Tilemap roof = Ground("Roof", 18, 21, 1, 3);
+        GameObject turned = Body("Turned", new Vector2(20f, 0.5f), new Vector2(1, 3), typeof(MovePlatform), typeof(DestroyPlatform));
+        Child(turned, "DestroyTilesCollider", new Vector2(0.5f, 0), new Vector2(1.6f, 2.8f));
+        turned.transform.rotation = Quaternion.Euler(0f, 0f, 89.9999f);
+        turned.GetComponent<MovePlatform>().Set("speed", 5f).Set("direction", Vector2.up);
+        turned.GetComponent<DestroyPlatform>().Set("tilemap", roof).Set("otherTileMaps", new Tilemap[0]).Set("earthCrumbleParticles", crumble);
+        turned.SetActive(true);
+        EngineLoop.Run(0.6f);
+        for (int x = 18; x <= 21; x++)
+        {
+            Assert.Null(roof.GetTile(new Vector3Int(x, 2, 0)));
+            Assert.Same(Rock, roof.GetTile(new Vector3Int(x, 1, 0)));
+        }
     }
 
     [Fact]

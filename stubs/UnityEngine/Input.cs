@@ -27,6 +27,8 @@ namespace UnityEngine
 
         public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
 
+        public static bool GetKey(string name) { return GetKey(ToKeyCode(name)); }
+
         public static bool GetKeyDown(string name) { return GetKeyDown(ToKeyCode(name)); }
 
         public static bool GetButtonUp(string name) { return buttonsUp.Contains(name); }
