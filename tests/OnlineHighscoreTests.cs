@@ -145,22 +145,24 @@ public class OnlineHighscoreTests : IDisposable
     {
         Hub.NewGame();
         CarryoverInfo hub = Hub.Boot();
-        hub.playerName = "Zed";
+        // A name may hold '_' itself; three panels don't divide the four rows.
+        hub.playerName = "Zed_Z";
         Put("Ann_1", 200);
         Put("Bob_2", 300);
         Put("Cid_3", 400);
-        Transform panel = new GameObject("Panel").transform;
-        Put("Zed_" + hub.uniqueID, 250);
-        HighScores script = Script(hub, panel);
+        Transform[] panels = { new GameObject("Left").transform, new GameObject("Middle").transform, new GameObject("Right").transform };
+        Put("Zed_Z_" + hub.uniqueID, 250);
+        HighScores script = Script(hub, panels);
 
         Transform yourScore = Row("YourScore").transform;
         GameObject list = TestScene.Make("List", typeof(DownloadAndDisplay));
         list.SetActive(true);
-        Until(() => Line(yourScore) != " " && Line(panel.GetChild(3)) != " ");
-        Assert.Equal(new[] { "1. Ann 0:03:20", "2. Zed 0:04:10", "3. Bob 0:05:00", "4. Cid 0:06:40" }, Rows(panel));
-        Assert.Equal("2. Zed 0:04:10", Line(yourScore));
-        Assert.NotNull(panel.GetChild(1).Find("Name").GetComponent<Outline>());
-        Assert.Null(panel.GetChild(0).Find("Name").GetComponent<Outline>());
+        Until(() => Line(yourScore) != " " && Line(panels[2].GetChild(1)) != " ");
+        Assert.Equal(new[] { "1. Ann 0:03:20", "2. Zed_Z 0:04:10", "3. Bob 0:05:00", "4. Cid 0:06:40" }, Rows(panels));
+        Assert.Equal("2. Zed_Z 0:04:10", Line(yourScore));
+        Assert.NotNull(panels[1].GetChild(0).Find("Name").GetComponent<Outline>());
+        Assert.NotNull(yourScore.Find("Name").GetComponent<Outline>());
+        Assert.Null(panels[0].GetChild(0).Find("Name").GetComponent<Outline>());
 
         // The name field's button in the highscore list renames at once.
         InputField field = new GameObject("NameField").AddComponent<InputField>();
@@ -168,7 +170,7 @@ public class OnlineHighscoreTests : IDisposable
         script.ChangeScoreUsernameButton(field);
         Until(() => script.userNameChanged == 1);
         Assert.Equal("Max", hub.playerName);
-        Assert.Equal("", Get("Zed_" + hub.uniqueID));
+        Assert.Equal("", Get("Zed_Z_" + hub.uniqueID));
         Assert.StartsWith("Max_" + hub.uniqueID + "|99750|", Get("Max_" + hub.uniqueID));
 
         // The settings' name changer only notes the change; the next highscore scene moves the entry.
@@ -181,27 +183,6 @@ public class OnlineHighscoreTests : IDisposable
         Assert.False(hub.userNameChanged);
         Assert.Equal("", Get("Max_" + hub.uniqueID));
         Assert.StartsWith("Neo_" + hub.uniqueID + "|99750|", Get("Neo_" + hub.uniqueID));
-    }
-
-    [Fact]
-    public void RowsFillPanelsThatDoNotDivideThemAndANameHoldingUnderscoresIsTheirOwn()
-    {
-        Hub.NewGame();
-        CarryoverInfo hub = Hub.Boot();
-        hub.playerName = "Zed_Z";
-        Put("Ann_1", 200);
-        Put("Bob_2", 300);
-        Put("Cid_3", 400);
-        Put("Zed_Z_" + hub.uniqueID, 250);
-        Transform[] panels = { new GameObject("Left").transform, new GameObject("Middle").transform, new GameObject("Right").transform };
-        Script(hub, panels);
-
-        Transform yourScore = Row("YourScore").transform;
-        TestScene.Make("List", typeof(DownloadAndDisplay)).SetActive(true);
-        Until(() => Line(yourScore) != " " && Line(panels[0].GetChild(0)) != " ");
-        Assert.Equal(new[] { "1. Ann 0:03:20", "2. Zed_Z 0:04:10", "3. Bob 0:05:00", "4. Cid 0:06:40" }, Rows(panels));
-        Assert.NotNull(panels[1].GetChild(0).Find("Name").GetComponent<Outline>());
-        Assert.NotNull(yourScore.Find("Name").GetComponent<Outline>());
     }
 
     [Fact]
