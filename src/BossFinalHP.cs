@@ -481,7 +481,7 @@ public class BossFinalHP : MonoBehaviour
 
         yield return new WaitForSecondsRealtime(0.2f);
         Time.timeScale = 0.001f;
-        float abe = 0.002f;
+        float factor = 0.002f;
 
         yield return new WaitForSecondsRealtime(0.2f);
 
@@ -493,9 +493,9 @@ public class BossFinalHP : MonoBehaviour
         // then snaps to 1.
         while (Time.timeScale < 0.75f)
         {
-            Time.timeScale = Mathf.Lerp(Time.timeScale, 1, abe * Time.unscaledDeltaTime);
+            Time.timeScale = Mathf.Lerp(Time.timeScale, 1, factor * Time.unscaledDeltaTime);
             yield return new WaitForEndOfFrame();
-            abe += abe / 15f;
+            factor += factor / 15f;
         }
 
         Time.timeScale = 1;

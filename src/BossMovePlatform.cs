@@ -61,8 +61,7 @@ public class BossMovePlatform : MonoBehaviour
             elem.SetActive(true);
             elem.GetComponent<AudioSource>().Play();
             // Gap of 0.2 to 0.6 seconds between explosions.
-            float f = UnityEngine.Random.Range(0.2f, 0.6f);
-            yield return new WaitForSeconds(f);
+            yield return new WaitForSeconds(UnityEngine.Random.Range(0.2f, 0.6f));
         }
 
     }
