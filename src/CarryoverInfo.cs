@@ -253,14 +253,14 @@ public class CarryoverInfo : MonoBehaviour
     }
 
     /// <summary>
-    /// Starts counting totalSeconds. b starts a new run: it counts from zero, and the Discord
+    /// Starts counting totalSeconds. newRun starts a new run: it counts from zero, and the Discord
     /// speedrun clock starts when the level has loaded (the session clock was fixed at boot).
     /// </summary>
-    public void StartOverallTimer(bool b)
+    public void StartOverallTimer(bool newRun)
     {
         startTimer = true;
-        moveDiscordClock |= b;
-        if (b)
+        moveDiscordClock |= newRun;
+        if (newRun)
         {
             totalSeconds = 0;
             ResetTimer();

@@ -17,11 +17,11 @@ public class ControllerCursor : MonoBehaviour
 
             // Stick input scaled by 1.8, e.g. a full push right of (1, 0) puts the cursor 1.8
             // units right of ralph.
-            var isUsingController = InputManager.Instance.GetControllerAxis() * 1.8f;
+            var cursorOffset = InputManager.Instance.GetControllerAxis() * 1.8f;
             this.spriteRenderer.enabled = true;
             this.transform.position = ralph.position + 
-                new Vector3(isUsingController.x, 
-                isUsingController.y, 
+                new Vector3(cursorOffset.x, 
+                cursorOffset.y, 
                 this.transform.position.z);
         }
         else

@@ -16,7 +16,7 @@ public class CursorScript : MonoBehaviour
 
     RalphController ralphRef;
 
-    WaitForSeconds waitFor2Milli;
+    WaitForSeconds resetCursorWait;
     CurrentCursorEnum currentCursor;
     enum CurrentCursorEnum
     {
@@ -32,7 +32,7 @@ public class CursorScript : MonoBehaviour
     void Start()
     {
         // Cached once so MouseClickChange reuses the same yield object; the wait is 0.2 seconds.
-        waitFor2Milli = new WaitForSeconds(.2f);
+        resetCursorWait = new WaitForSeconds(.2f);
         Cursor.SetCursor(cursorNorm, hotSpot, cursorMode);
 
         // Expects a RalphController on the same object.
@@ -51,7 +51,7 @@ public class CursorScript : MonoBehaviour
     /// </summary>
     IEnumerator MouseClickChange()
     {
-        yield return waitFor2Milli;
+        yield return resetCursorWait;
         Cursor.SetCursor(cursorNorm, hotSpot, cursorMode);
         currentCursor = CurrentCursorEnum.norm;
     }
