@@ -255,7 +255,7 @@ public class DestroyPlatform : MonoBehaviour
         }
 
         Vector3Int hitPosition;
-        Vector3Int steppo;
+        Vector3Int cell;
 
         Quaternion rotation = transform.rotation;
         // The angle is rounded to whole degrees, so a right angle read back as 89.9999 still
@@ -283,7 +283,7 @@ public class DestroyPlatform : MonoBehaviour
                 plus = true;
                 break;
         }
-        steppo=hitPosition;
+        cell=hitPosition;
 
 
         // Horizontal movement clears a vertical column of cells; vertical movement clears a
@@ -294,14 +294,14 @@ public class DestroyPlatform : MonoBehaviour
             {
                 if (plus==true)
                 {
-                    steppo.y = hitPosition.y + i;
+                    cell.y = hitPosition.y + i;
                 }
                 else
                 {
-                    steppo.y = hitPosition.y - i;
+                    cell.y = hitPosition.y - i;
                 }
 
-                inbetweenPositions[i] = steppo;
+                inbetweenPositions[i] = cell;
             }
         }
         else
@@ -310,14 +310,14 @@ public class DestroyPlatform : MonoBehaviour
             {
                 if (plus == true)
                 {
-                    steppo.x = hitPosition.x + i;
+                    cell.x = hitPosition.x + i;
                 }
                 else
                 {
-                    steppo.x = hitPosition.x - i;
+                    cell.x = hitPosition.x - i;
                 }
 
-                inbetweenPositions[i] = steppo;
+                inbetweenPositions[i] = cell;
             }
         }
         // The same cells are cleared on every extra tile map so all layers open together.
