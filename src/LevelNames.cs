@@ -54,13 +54,13 @@ public static class LevelNames
     };
     public static string GetLevelString(int level)
     {
-        int num = (level - 1) / 11 + 1;
-        int num2 = level % 11;
-        string text = num2.ToString();
-        if (num2 == 0)
+        int world = (level - 1) / 11 + 1;
+        int levelInWorld = level % 11;
+        string levelLabel = levelInWorld.ToString();
+        if (levelInWorld == 0)
         {
-            text = "B";
+            levelLabel = "B";
         }
-        return CarryoverInfo.Instance.localizationData.localization["Level Word"] + " " + num + "-" + text;
+        return CarryoverInfo.Instance.localizationData.localization["Level Word"] + " " + world + "-" + levelLabel;
     }
 }

@@ -33,14 +33,14 @@ public class LevelSelectHighlightInfo : MonoBehaviour
 
     public void UpdateLevelInfo(int level)
     {
-        int levelNumber = (level - 1) / 11 + 1;
-        int levelNumber2 = level % 11;
-        string str = levelNumber2.ToString();
-        if (levelNumber2 == 0)
+        int world = (level - 1) / 11 + 1;
+        int levelInWorld = level % 11;
+        string levelLabel = levelInWorld.ToString();
+        if (levelInWorld == 0)
         {
-            str = "B";
+            levelLabel = "B";
         }
-        levelName.text = "Level " + levelNumber + "-" + str + "\n" + LevelNames.name[level - 1];
+        levelName.text = "Level " + world + "-" + levelLabel + "\n" + LevelNames.name[level - 1];
         deaths.text = CarryoverInfo.Instance.levelDataList[level].deaths.ToString();
 
         time.text = TimeString(CarryoverInfo.Instance.levelDataList[level].bestTime);
@@ -71,26 +71,26 @@ public class LevelSelectHighlightInfo : MonoBehaviour
 
     private string TimeString(float time)
     {
-        string text = "";
+        string timeText = "";
         // Rounded to the tenth shown first, so 59.97 carries into the next minute.
         time = Mathf.Round(time * 10) / 10;
-        float minutes = Mathf.Floor(time % 216000f / 3600f);
-        string seconds = Mathf.Floor(time % 3600f / 60f).ToString("00");
-        string ticks = (time % 60f).ToString("00.0");
+        float hours = Mathf.Floor(time % 216000f / 3600f);
+        string minutes = Mathf.Floor(time % 3600f / 60f).ToString("00");
+        string seconds = (time % 60f).ToString("00.0");
 
-        if (minutes <= 0)
+        if (hours <= 0)
         {
-            text = seconds + ":" + ticks;
+            timeText = minutes + ":" + seconds;
         }
-        else if (minutes <= 9)
+        else if (hours <= 9)
         {
-            text = minutes.ToString("0") + ":" + seconds + ":" + ticks;
+            timeText = hours.ToString("0") + ":" + minutes + ":" + seconds;
         }
         else
         {
-            text = minutes.ToString("00") + ":" + seconds  + ":" + ticks;
+            timeText = hours.ToString("00") + ":" + minutes  + ":" + seconds;
         }
 
-        return text;
+        return timeText;
     }
 }
