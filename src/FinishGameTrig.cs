@@ -5,7 +5,7 @@ using UnityEngine;
 public class FinishGameTrig : MonoBehaviour
 {
     private bool doOnce;
-    private bool doOnce2;
+    private bool zalderenDoOnce;
     private void OnTriggerEnter2D(Collider2D collision) {
         if(collision.gameObject.CompareTag("Player") && !doOnce) {
             doOnce = true;
@@ -15,8 +15,8 @@ public class FinishGameTrig : MonoBehaviour
             }
             GetComponent<IntroButtons>().FinishGame();
         }
-        if(collision.gameObject.CompareTag("Zalderen") && !doOnce2) {
-            doOnce2 = true;
+        if(collision.gameObject.CompareTag("Zalderen") && !zalderenDoOnce) {
+            zalderenDoOnce = true;
             Debug.Log("Zalderen ramte dark");
             // The achievement unlocks 10 seconds after Zalderen first enters, whatever happens in
             // the meantime.
