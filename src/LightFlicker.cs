@@ -43,9 +43,9 @@ public class LightFlicker : MonoBehaviour
         startAlpha = startColor.a;
         alpha = startColor.a;
         // The first fade target is fadeToAlpha plus or minus 0.05, clamped to 0..1.
-        float currentAlpha = Mathf.Clamp(Random.Range(fadeToAlpha - 0.05f, fadeToAlpha + 0.05f), (float)0, (float)1);
+        float targetAlpha = Mathf.Clamp(Random.Range(fadeToAlpha - 0.05f, fadeToAlpha + 0.05f), 0f, 1f);
         randomColor = new Color(
-            startColor.r, startColor.g, startColor.b, currentAlpha);
+            startColor.r, startColor.g, startColor.b, targetAlpha);
         float speedFactor = Random.Range(minSpeed, maxSpeed);
         StartCoroutine(FadeColorTo(randomColor, speedFactor));
     }
@@ -85,20 +85,20 @@ public class LightFlicker : MonoBehaviour
                 yield return null;
             }
 
-            float waitFactor;
+            float nextAlpha;
             // A target nearer fadeToAlpha than the start alpha counts as the dim end, so the next
             // target is near the start alpha; otherwise it goes back near fadeToAlpha.
             if (Mathf.Abs(destinationColor.a - fadeToAlpha) <= Mathf.Abs(destinationColor.a - startAlpha))
             {
-                waitFactor = Mathf.Clamp(Random.Range(startAlpha - 0.05f, startAlpha + 0.05f), (float)0, (float)1);
+                nextAlpha = Mathf.Clamp(Random.Range(startAlpha - 0.05f, startAlpha + 0.05f), 0f, 1f);
             }
             else
             {
-                waitFactor = Mathf.Clamp(Random.Range(fadeToAlpha - 0.05f, fadeToAlpha + 0.05f), (float)0, (float)1);
+                nextAlpha = Mathf.Clamp(Random.Range(fadeToAlpha - 0.05f, fadeToAlpha + 0.05f), 0f, 1f);
             }
             destinationColor = startColor;
 
-            destinationColor.a = waitFactor;
+            destinationColor.a = nextAlpha;
             // Each leg picks a new speed so lights in the scene drift out of sync.
             fadeSpeed = Random.Range(minSpeed, maxSpeed);
             yield return null;
