@@ -30,11 +30,11 @@ public class LavaEffects : MonoBehaviour
         soundFollow.waypoints[1] = transform.TransformPoint(new Vector2((size.x - 1) / 2, 0));
 
         // One splash object per started 4 units of width, so size.x 9 gives 3 splashes.
-        int amountOfCheese = Mathf.CeilToInt(size.x / 4f);
-        lavaSplashObjInst = new GameObject[amountOfCheese];
-        lavaSplashAnimator = new Animator[amountOfCheese];
-        lavaSplashPosition = new Vector3[amountOfCheese];
-        lavaSplashRenderer = new SpriteRenderer[amountOfCheese];
+        int splashCount = Mathf.CeilToInt(size.x / 4f);
+        lavaSplashObjInst = new GameObject[splashCount];
+        lavaSplashAnimator = new Animator[splashCount];
+        lavaSplashPosition = new Vector3[splashCount];
+        lavaSplashRenderer = new SpriteRenderer[splashCount];
 
         for (int i = 0; i < lavaSplashObjInst.Length; i++)
         {
