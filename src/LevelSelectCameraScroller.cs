@@ -34,7 +34,7 @@ public class LevelSelectCameraScroller : MonoBehaviour
         glitchEffect.enabled = false;
 
         if (eventSystem == null)
-            eventSystem = FindObjectOfType<EventSystem>() as EventSystem;
+            eventSystem = FindObjectOfType<EventSystem>();
 
         currentWorld = 1;
 
