@@ -139,10 +139,10 @@ public class HighScores : MonoBehaviour {
             if (!string.IsNullOrEmpty(www.text))
             {
                 // Others highscore
-                HighscoreEntry[] he = FormatHighScores(www.text);
+                HighscoreEntry[] oldHighscores = FormatHighScores(www.text);
 
                 if (!newEmail)
-                    email = he[0].email;
+                    email = oldHighscores[0].email;
 
                 // Find and delete old highscore
                 WWW www2 = new WWW(webURL + privateCode + "/delete/" + WWW.EscapeURL(usernameWithGUID));
@@ -153,7 +153,7 @@ public class HighScores : MonoBehaviour {
                 {
                     // Deleted OK
                     Debug.Log("Got: " + www2.text);
-                    AddNewHighscore(newName, 100000 - (int)he[0].time, email);
+                    AddNewHighscore(newName, 100000 - (int)oldHighscores[0].time, email);
                 }
                 else
                 {
@@ -188,10 +188,10 @@ public class HighScores : MonoBehaviour {
             Transform privateScore = GameObject.Find("YourScore").transform;
             if (!string.IsNullOrEmpty(www.text))
             {
-                HighscoreEntry[] hs = FormatHighScores(www.text);
+                HighscoreEntry[] highscores = FormatHighScores(www.text);
 
-                PrintHighscore(privateScore, hs[0]);
-                OutlineSelf(privateScore, hs[0]);
+                PrintHighscore(privateScore, highscores[0]);
+                OutlineSelf(privateScore, highscores[0]);
             }
             else
             {
@@ -266,8 +266,8 @@ public class HighScores : MonoBehaviour {
                 print("Got from online: " + www2.text);
                 if (!string.IsNullOrEmpty(www2.text))
                 {
-                    HighscoreEntry[] hs1 = FormatHighScores(www2.text);
-                    uploadAndGetPositionResult = hs1[0].position;
+                    HighscoreEntry[] highscores = FormatHighScores(www2.text);
+                    uploadAndGetPositionResult = highscores[0].position;
                 }
                 else
                 {
@@ -300,12 +300,12 @@ public class HighScores : MonoBehaviour {
         if (string.IsNullOrEmpty(www.error))
         {
             // Download was OK
-            HighscoreEntry[] hs = FormatHighScores(www.text);
+            HighscoreEntry[] highscores = FormatHighScores(www.text);
 
-            for (int i = 0; i < hs.Length; i++)
+            for (int i = 0; i < highscores.Length; i++)
             {
-                PrintHighscore(highscoreEntries[i], hs[i]);
-                OutlineSelf(highscoreEntries[i], hs[i]);
+                PrintHighscore(highscoreEntries[i], highscores[i]);
+                OutlineSelf(highscoreEntries[i], highscores[i]);
             }
         }
         else
@@ -340,7 +340,7 @@ public class HighScores : MonoBehaviour {
         // Splits into lines
         string[] entries = textStream.Split(new char[] { '\n' }, System.StringSplitOptions.RemoveEmptyEntries);
 
-        HighscoreEntry[] hs = new HighscoreEntry[entries.Length];
+        HighscoreEntry[] highscores = new HighscoreEntry[entries.Length];
 
         for (int i = 0; i < entries.Length; i++)
         {
@@ -354,12 +354,12 @@ public class HighScores : MonoBehaviour {
             if (guidSplit >= 0)
                 uniqueID = entryInfo[0].Substring(guidSplit + 1);
 
-            int place = int.Parse(entryInfo[1]);
-            int seconds = int.Parse(entryInfo[5]) + 1;
-            hs[i] = new HighscoreEntry(seconds, username, place, uniqueID, entryInfo[3]);
+            int score = int.Parse(entryInfo[1]);
+            int position = int.Parse(entryInfo[5]) + 1;
+            highscores[i] = new HighscoreEntry(position, username, score, uniqueID, entryInfo[3]);
         }
 
-        return hs;
+        return highscores;
     }
 }
 
@@ -391,14 +391,12 @@ public class HighscoreEntry
         int invertSeconds = 100000 - seconds;
         string secondsText = (invertSeconds % 60).ToString("00");
 
-        int tempNum = invertSeconds % 3600;
+        int secondsIntoHour = invertSeconds % 3600;
 
-        string minutesText = (tempNum / 60).ToString("00");
+        string minutesText = (secondsIntoHour / 60).ToString("00");
         string hoursText = ((invertSeconds % (3600 * 60)) / 3600).ToString("0");
 
-        string formated = hoursText + ":" + minutesText + ":" + secondsText;
-
-        return formated;
+        return hoursText + ":" + minutesText + ":" + secondsText;
     }
 }
 
