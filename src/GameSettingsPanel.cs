@@ -243,10 +243,10 @@ public class GameSettingsPanel : MonoBehaviour
         {
             // Inactive objects are searched too, so turning hiding off reactivates creatures
             // hidden earlier in this scene.
-            Spider[] spids = FindObjectsOfType<Spider>(true);
-            foreach (Spider spid in spids)
+            Spider[] foundSpiders = FindObjectsOfType<Spider>(true);
+            foreach (Spider spider in foundSpiders)
             {
-                spid.gameObject.SetActive(!spiders);
+                spider.gameObject.SetActive(!spiders);
             }
         }
     }
@@ -258,10 +258,10 @@ public class GameSettingsPanel : MonoBehaviour
 
         if (CarryoverInfo.Instance.HUD != null)
         {
-            Lizzard[] lizzs = FindObjectsOfType<Lizzard>(true);
-            foreach (Lizzard lizz in lizzs)
+            Lizzard[] foundLizzards = FindObjectsOfType<Lizzard>(true);
+            foreach (Lizzard lizzard in foundLizzards)
             {
-                lizz.gameObject.SetActive(!lizzards);
+                lizzard.gameObject.SetActive(!lizzards);
             }
         }
     }
@@ -272,8 +272,8 @@ public class GameSettingsPanel : MonoBehaviour
 
         if (CarryoverInfo.Instance.HUD != null)
         {
-            Bat[] ba = FindObjectsOfType<Bat>(true);
-            foreach (Bat bat in ba)
+            Bat[] foundBats = FindObjectsOfType<Bat>(true);
+            foreach (Bat bat in foundBats)
             {
                 bat.gameObject.SetActive(!bats);
             }
@@ -286,10 +286,10 @@ public class GameSettingsPanel : MonoBehaviour
 
         if (CarryoverInfo.Instance.HUD != null)
         {
-            Rat[] rts = FindObjectsOfType<Rat>(true);
-            foreach (Rat rt in rts)
+            Rat[] foundRats = FindObjectsOfType<Rat>(true);
+            foreach (Rat rat in foundRats)
             {
-                rt.gameObject.SetActive(!rats);
+                rat.gameObject.SetActive(!rats);
             }
         }
     }
