@@ -72,9 +72,9 @@ public class KeybindDialogBox : MonoBehaviour
 
         //now lets do the axis binds
         InputManager.ButtonNames[] axis = InputManager.Instance.GetButtonNames(false);
-        for (int pog = 0; pog < axis.Length; ++pog)
+        for (int axisIndex = 0; axisIndex < axis.Length; ++axisIndex)
         {
-            InputManager.ButtonNames keyFeature = axis[pog];
+            InputManager.ButtonNames keyFeature = axis[axisIndex];
 
             GameObject go;
             if (!doneOnceAxis)
@@ -82,7 +82,7 @@ public class KeybindDialogBox : MonoBehaviour
                 go = Instantiate(keyItemPrefab, keyList.transform);
             } else //if it already exists
             {
-                go = keyList.transform.GetChild(pog + buttons.Length).gameObject;
+                go = keyList.transform.GetChild(axisIndex + buttons.Length).gameObject;
             }
 
             //set keyItem name to keyFeature
