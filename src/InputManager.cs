@@ -194,28 +194,28 @@ public class InputManager : MonoBehaviour
 
     public ButtonNames[] GetButtonNames(bool fromKeys)
     {
-        ButtonNames[] bnArray;
+        ButtonNames[] buttonNames;
         if (fromKeys)
         {
-            bnArray = new ButtonNames[buttonKeys.Count];
+            buttonNames = new ButtonNames[buttonKeys.Count];
             int i = 0;
-            foreach (ButtonNames bn in buttonKeys.Keys)
+            foreach (ButtonNames buttonName in buttonKeys.Keys)
             {
-                bnArray[i] = bn;
+                buttonNames[i] = buttonName;
                 i++;
             }
         }
         else
         {
-            bnArray = new ButtonNames[buttonAxes.Count];
+            buttonNames = new ButtonNames[buttonAxes.Count];
             int i = 0;
-            foreach (ButtonNames bn in buttonAxes.Keys)
+            foreach (ButtonNames buttonName in buttonAxes.Keys)
             {
-                bnArray[i] = bn;
+                buttonNames[i] = buttonName;
                 i++;
             }
         }
-        return bnArray;
+        return buttonNames;
     }
 
     public string GetKeyNameForButton(ButtonNames buttonName, int index)
