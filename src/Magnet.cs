@@ -117,10 +117,10 @@ public class Magnet : MonoBehaviour
             particleShape.scale = new Vector3(particleBounds.size.x, particleBounds.size.y, 0);
             particleShape = lightning.shape;
             particleShape.scale = new Vector3(size.x, particleShape.scale.y, particleShape.scale.z);
-            ParticleSystem.EmissionModule par = upwardsEffect.emission;
+            ParticleSystem.EmissionModule emission = upwardsEffect.emission;
             // The emission rate scales with area at one arrow per 16 square units; a 4 by 8 area
             // with multiplier 1 emits 2 per second.
-            par.rateOverTime = arrowNumberMultiplier * ((particleBounds.size.x * particleBounds.size.y) / (4 * 4));
+            emission.rateOverTime = arrowNumberMultiplier * ((particleBounds.size.x * particleBounds.size.y) / (4 * 4));
             //
             //particle colors
             //
@@ -246,13 +246,13 @@ public class Magnet : MonoBehaviour
         else if (magnetType == MagnetType.circle)
         {
             Vector2 radius = new Vector2(circle.radius * transform.localScale.x, circle.radius * transform.localScale.y);
-            Bounds storage = new Bounds(Vector3.zero, radius);
+            Bounds pieceBounds = new Bounds(Vector3.zero, radius);
 
             GameObject middlePiece = Instantiate(CirclePiece, transform);
-            middlePiece.transform.localPosition = storage.center;
+            middlePiece.transform.localPosition = pieceBounds.center;
             // Bounds size is the full radius, so the piece scale ends up at half the scaled
             // radius.
-            middlePiece.transform.localScale = storage.size / 2;
+            middlePiece.transform.localScale = pieceBounds.size / 2;
         }
     }
     
@@ -295,11 +295,11 @@ public class Magnet : MonoBehaviour
     
     private MagnetSprite[] sprites;
 
-    private void ChangeMagnets(bool b)
+    private void ChangeMagnets(bool isOn)
     {
         foreach (MagnetSprite sprite in sprites)
         {
-            sprite.ChangeSprite(b);
+            sprite.ChangeSprite(isOn);
         }
     }
 

@@ -347,10 +347,10 @@ public class MovePlatform : MonoBehaviour {
 		// lastMagnet link is cleared.
 		if (doTeleport) {
 			if (gameObject.GetComponent<Magnet>() != null) {
-				Magnet m = gameObject.GetComponent<Magnet>();
-				if (m.activated == true) {
+				Magnet magnet = gameObject.GetComponent<Magnet>();
+				if (magnet.activated == true) {
 					GameObject.FindGameObjectWithTag("Player").GetComponent<RalphLightning>().lastMagnet = null;
-					m.Activate();
+					magnet.Activate();
 				}
 			}
 
