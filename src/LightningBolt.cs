@@ -11,8 +11,8 @@ public class LightningBolt : MonoBehaviour
             collisionInfo.transform.GetComponent<Magnet>().Activate();
 
             // Particles spawn at the bolt's position, not at the contact point.
-            GameObject obj = GameObject.Instantiate(particles, this.transform.position, Quaternion.identity);
-            obj.GetComponent<ParticleSystem>().Play();
+            GameObject spawnedParticles = GameObject.Instantiate(particles, this.transform.position, Quaternion.identity);
+            spawnedParticles.GetComponent<ParticleSystem>().Play();
         }
 
         Debug.Log(collisionInfo.transform.name);

@@ -8,7 +8,7 @@ public class OnPointerSelectLevel : MonoBehaviour, IPointerEnterHandler
     void Start()
     {
         if (eventSystem == null)
-            eventSystem = FindObjectOfType<EventSystem>() as EventSystem;
+            eventSystem = FindObjectOfType<EventSystem>();
     }
 
     public void OnPointerEnter(PointerEventData eventData)

@@ -39,20 +39,20 @@ public class OpenDoors1 : MonoBehaviour
         {
             yield break;
         }
-        CamShakeSimple script = GameObject.FindGameObjectWithTag("Player").GetComponent<CamShakeSimple>();
+        CamShakeSimple camShake = GameObject.FindGameObjectWithTag("Player").GetComponent<CamShakeSimple>();
         // Stays on for the whole sequence and is cleared at its end.
-        script.reduceCooldown = true;
+        camShake.reduceCooldown = true;
         yield return new WaitForSeconds(0.35f);
-        script.DoShake(15, false);
+        camShake.DoShake(15, false);
         yield return new WaitForSeconds(0.35f);
-        script.DoShake(15, false);
+        camShake.DoShake(15, false);
         yield return new WaitForSeconds(1.5f);
         DoorLeft.GetComponent<MovePlatform>().wait = false;
         DoorRight.GetComponent<MovePlatform>().wait = false;
         // 75 small shakes 0.05 s apart give about 3.75 s of rumble while both doors move.
         for (int i = 0; i < 75; i++)
         {
-            script.DoShake(1, false);
+            camShake.DoShake(1, false);
             yield return new WaitForSeconds(0.05f);
         }
         // Holds the left door for 2 s while the right one keeps going, then lets it move for about
@@ -62,9 +62,9 @@ public class OpenDoors1 : MonoBehaviour
         DoorLeft.GetComponent<MovePlatform>().wait = false;
         for (int i = 0; i < 80; i++)
         {
-            script.DoShake(1, false);
+            camShake.DoShake(1, false);
             yield return new WaitForSeconds(0.05f);
         }
-        script.reduceCooldown = false;
+        camShake.reduceCooldown = false;
     }
 }
