@@ -59,9 +59,9 @@ public class ObjectPooler : MonoBehaviour
 
     private GameObject CreateInstance(GameObject prefab)
     {
-        GameObject obj = Instantiate(prefab, transform);
-        obj.SetActive(false);
-        return obj;
+        GameObject instance = Instantiate(prefab, transform);
+        instance.SetActive(false);
+        return instance;
     }
 
     public GameObject Spawn(GameObject prefab, Vector3 position, Quaternion rotation)
@@ -72,43 +72,43 @@ public class ObjectPooler : MonoBehaviour
     public GameObject Spawn(GameObject prefab, Vector3 position, Quaternion rotation, Transform parent)
     {
         BuildIncommingPools();
-        List<GameObject> list;
-        if (!instances.TryGetValue(prefab.name, out list))
+        List<GameObject> prefabInstances;
+        if (!instances.TryGetValue(prefab.name, out prefabInstances))
         {
             return null;
         }
 
-        GameObject obj = list.Find(o => !o.activeSelf);
-        if (obj == null && pools[prefab.name].expandable)
+        GameObject instance = prefabInstances.Find(o => !o.activeSelf);
+        if (instance == null && pools[prefab.name].expandable)
         {
-            obj = CreateInstance(prefab);
+            instance = CreateInstance(prefab);
         }
-        else if (obj == null)
+        else if (instance == null)
         {
-            obj = list[0];
-            Despawn(obj);
+            instance = prefabInstances[0];
+            Despawn(instance);
         }
-        list.Remove(obj);
-        list.Add(obj);
+        prefabInstances.Remove(instance);
+        prefabInstances.Add(instance);
 
-        obj.transform.SetParent(parent, true);
-        obj.transform.position = position;
-        obj.transform.rotation = rotation;
-        obj.SetActive(true);
-        foreach (IPoolable poolable in obj.GetComponents<IPoolable>())
+        instance.transform.SetParent(parent, true);
+        instance.transform.position = position;
+        instance.transform.rotation = rotation;
+        instance.SetActive(true);
+        foreach (IPoolable poolable in instance.GetComponents<IPoolable>())
         {
             poolable.Spawn();
         }
-        return obj;
+        return instance;
     }
 
-    public void Despawn(GameObject obj)
+    public void Despawn(GameObject instance)
     {
-        foreach (IPoolable poolable in obj.GetComponents<IPoolable>())
+        foreach (IPoolable poolable in instance.GetComponents<IPoolable>())
         {
             poolable.Despawn();
         }
-        obj.SetActive(false);
-        obj.transform.SetParent(transform, true);
+        instance.SetActive(false);
+        instance.transform.SetParent(transform, true);
     }
 }
