@@ -73,16 +73,16 @@ public class NextLevelScript : MonoBehaviour
 		// Marked completed before the count below, so finishing the last of levels 34 to 43 counts
 		// at once.
 		CarryoverInfo.Instance.levelDataList[CarryoverInfo.Instance.currentLevel].completed = true;
-		int num = 0;
+		int completedSecretLevels = 0;
 		// Checks levels 34 to 43; both achievements need all ten done.
 		for (int i = 1; i <= 10; i++)
 		{
 			if (CarryoverInfo.Instance.levelDataList[33 + i].completed)
 			{
-				num++;
+				completedSecretLevels++;
 			}
 		}
-		if (num == 10)
+		if (completedSecretLevels == 10)
 		{
 			CarryoverInfo.Instance.steamCommands.UnlockAchievement("NEW_ACHIEVEMENT_1_16");
 			CarryoverInfo.Instance.steamCommands.UnlockAchievement("NEW_ACHIEVEMENT_2_12");
@@ -108,22 +108,22 @@ public class NextLevelScript : MonoBehaviour
 		{
 			// Each level from 34 up costs secrets: the 1st, 4th, 7th and 10th cost 3, the rest 4.
 			// With currentLevel 36, three steps cost 3+4+4 = 11, so 11 secrets open the next one.
-			int num2 = CarryoverInfo.Instance.GetTotalSecretsFound();
-			int num3 = CarryoverInfo.Instance.currentLevel - 33;
-			for (int j = 0; j < num3; j++)
+			int secretsLeft = CarryoverInfo.Instance.GetTotalSecretsFound();
+			int secretLevelSteps = CarryoverInfo.Instance.currentLevel - 33;
+			for (int j = 0; j < secretLevelSteps; j++)
 			{
 				if (j % 3 == 0)
 				{
-					num2 -= 3;
+					secretsLeft -= 3;
 				}
 				else
 				{
-					num2 -= 4;
+					secretsLeft -= 4;
 				}
 			}
 			// Too few secrets sends the player back to the level select and leaves currentLevel
 			// unchanged.
-			if (num2 >= 0)
+			if (secretsLeft >= 0)
 			{
 				sceneID = SceneManager.GetActiveScene().buildIndex + 1;
 				showNextLevelText = true;
