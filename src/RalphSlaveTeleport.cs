@@ -67,15 +67,15 @@ public class RalphSlaveTeleport : MonoBehaviour
 
     private IEnumerator IE_DoTeleporting()
     {
-        int x = 0;
+        int destinationIndex = 0;
         while (keepGoing)
         {
             yield return new WaitForSeconds(Random.Range(0.8f, 2.5f));
 
             // The bolt starts at the destination that is not the current target, so it spans the
             // jump.
-            teleportBoltStart.position = destinationArray[x == 1 ? 0 : 1].position;
-            teleportBoltEnd.position = destinationArray[x].position;
+            teleportBoltStart.position = destinationArray[destinationIndex == 1 ? 0 : 1].position;
+            teleportBoltEnd.position = destinationArray[destinationIndex].position;
             tpSound.Play();
             teleportBoltScript.Trigger();
 
@@ -90,26 +90,26 @@ public class RalphSlaveTeleport : MonoBehaviour
 
             // Moves at 20 units per second; the stop distance shrinks with deltaTime, so the final
             // snap sets the exact position.
-            while(Vector2.Distance(transform.position, destinationArray[x].position) > (0.01f * Time.deltaTime))
+            while(Vector2.Distance(transform.position, destinationArray[destinationIndex].position) > (0.01f * Time.deltaTime))
             {
-                transform.position = Vector3.MoveTowards(transform.position, destinationArray[x].position,
+                transform.position = Vector3.MoveTowards(transform.position, destinationArray[destinationIndex].position,
                     20 * Time.deltaTime);
                 yield return null;
             }
-            transform.position = destinationArray[x].position;
+            transform.position = destinationArray[destinationIndex].position;
 
             ObjectPooler.Instance.Spawn(teleportEndAnimation, new Vector3(transform.position.x,
                 transform.position.y, transform.position.z - 0.1f), Quaternion.Euler(new Vector3(0,0,Random.Range(0, 360))));
             spriteRenderer.sprite = defaultSkin;
 
             // Alternates between the two destinations on each jump.
-            if (x == 0)
+            if (destinationIndex == 0)
             {
-                x = 1;
+                destinationIndex = 1;
             }
             else
             {
-                x = 0;
+                destinationIndex = 0;
             }
         }
     }

@@ -53,10 +53,10 @@ public static class SaveManager
         {
             Dictionary<int, LevelData> levelDataToSave = new Dictionary<int, LevelData>();
 
-            for(int a = 1; a <= 43; ++a)
+            for(int levelNumber = 1; levelNumber <= 43; ++levelNumber)
             {
-                LevelData l = new LevelData(a, 3601.0f, false, 0, false); //one more than max time possible (in seconds)
-                levelDataToSave.Add(a, l);
+                LevelData levelData = new LevelData(levelNumber, 3601.0f, false, 0, false); //one more than max time possible (in seconds)
+                levelDataToSave.Add(levelNumber, levelData);
             }
 
             Guid guid = Guid.NewGuid();
