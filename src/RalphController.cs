@@ -590,7 +590,7 @@ public class RalphController : MonoBehaviour
                     groundCrumbleInst.GetComponent<SpatialSoundManager>().fadeOnAwake = false;
                 }
 
-                float r2 = UnityEngine.Random.Range(0.8f, 1.2f);
+                float landingPitch = UnityEngine.Random.Range(0.8f, 1.2f);
 
                 // A heavy landing needs more than 1.5 s airborne and an average speed over 5.2. It
                 // pushes creatures within 13 units away from the player and shakes the camera in
@@ -603,15 +603,15 @@ public class RalphController : MonoBehaviour
                         CarryoverInfo.Instance.steamCommands.UnlockAchievement("NEW_ACHIEVEMENT_2_3");
                     }
 
-                    Collider2D[] CriticsAround = Physics2D.OverlapCircleAll(transform.position, 13f, critterLayer);
+                    Collider2D[] crittersAround = Physics2D.OverlapCircleAll(transform.position, 13f, critterLayer);
 
-                    if (CriticsAround.Length != 0)
+                    if (crittersAround.Length != 0)
                     {
-                        foreach (Collider2D Critter in CriticsAround)
+                        foreach (Collider2D critter in crittersAround)
                         {
                             // Every collider on critterLayer must carry an ICritter component, or
                             // this throws.
-                            Critter.GetComponent<ICritter>().RalphSlam((Vector2)(transform.position - Critter.transform.position).normalized);
+                            critter.GetComponent<ICritter>().RalphSlam((transform.position - critter.transform.position).normalized);
                         }
                     }
 
@@ -622,11 +622,11 @@ public class RalphController : MonoBehaviour
 
                     if (CarryoverInfo.Instance.currentLevel <= 11)
                     {
-                        CarryoverInfo.Instance.audioManager.Play("HitGround", r2, hitGroundVolume);
+                        CarryoverInfo.Instance.audioManager.Play("HitGround", landingPitch, hitGroundVolume);
                     }
                     else
                     {
-                        CarryoverInfo.Instance.audioManager.Play("HitGround_metal", r2, hitGroundVolume);
+                        CarryoverInfo.Instance.audioManager.Play("HitGround_metal", landingPitch, hitGroundVolume);
                     }
 
                     if (dustInst != null)
@@ -791,9 +791,9 @@ public class RalphController : MonoBehaviour
         {
             if (Vector3.Distance(jumpOffPoint, transform.position) > 0.4f)
             {
-                TrueFollow inst = ObjectPooler.Instance.Spawn(jumpEffect, transform.position, Quaternion.Euler(new Vector3(0, 0, Vector2.SignedAngle(Vector2.down, onClickNormalizedMouseDirection)))).GetComponent<TrueFollow>();
-                inst.target = this.transform;
-                inst.offset = onClickNormalizedMouseDirection * 0.5f;
+                TrueFollow jumpEffectFollow = ObjectPooler.Instance.Spawn(jumpEffect, transform.position, Quaternion.Euler(new Vector3(0, 0, Vector2.SignedAngle(Vector2.down, onClickNormalizedMouseDirection)))).GetComponent<TrueFollow>();
+                jumpEffectFollow.target = this.transform;
+                jumpEffectFollow.offset = onClickNormalizedMouseDirection * 0.5f;
             }
 
             jumpOffClick = false;
