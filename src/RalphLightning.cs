@@ -169,7 +169,7 @@ public class RalphLightning : MonoBehaviour
 
   
         bool handled = false;
-        bool doTeleporta = false;
+        bool teleportQueued = false;
         bool leftModel = false;
 
         foreach (RaycastHit2D[] raycastHits in raycastHit2Ds)
@@ -371,7 +371,7 @@ public class RalphLightning : MonoBehaviour
                                         // fired from the landing spot once travel ends.
                                         queueTeleportPosition = direction;
                                         useQueueTeleport = true;
-                                        doTeleporta = true;
+                                        teleportQueued = true;
                                         break;
                                     }
 
@@ -398,7 +398,7 @@ public class RalphLightning : MonoBehaviour
         }
 
         // Skips all effects for a queued shot, since it is fired later.
-        if (!doTeleporta)
+        if (!teleportQueued)
         {
             if (doTeleport)
             {
