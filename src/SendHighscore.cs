@@ -113,11 +113,11 @@ public class SendHighscore : MonoBehaviour
     string ToOrdinal(int value)
     {
         string ordinalEnding = "th";
-        int tencheck = value % 100;
+        int lastTwoDigits = value % 100;
 
-        if (!(tencheck >= 11 && tencheck <= 13))
+        if (!(lastTwoDigits >= 11 && lastTwoDigits <= 13))
         {
-            switch (tencheck % 10)
+            switch (lastTwoDigits % 10)
             {
                 case 1: ordinalEnding = "st"; break;
                 case 2: ordinalEnding = "nd"; break;

@@ -50,8 +50,8 @@ public class Slavespawner : MonoBehaviour
     IEnumerator IE_FastPreSpawn()
     {
         // The int range excludes 8, so the burst spawns 4 to 7 objects, 0.15 s apart.
-        int forMax = Random.Range(4, 8);
-        for (var i= 0; i < forMax ; i++)
+        int spawnCount = Random.Range(4, 8);
+        for (var i= 0; i < spawnCount ; i++)
         {
             var spawned = Instantiate(slave, preSpawnPos.position, Quaternion.identity);
 

@@ -121,10 +121,10 @@ public class SteamCommands : MonoBehaviour
                 yield return new WaitForSeconds(3);
             else
             {
-                UploadingQueueInstance temp = uploadingQueue.Dequeue();
+                UploadingQueueInstance queued = uploadingQueue.Dequeue();
                 // This re-enters the upload path. Because the state is not uploading here, the
                 // request goes straight to GetLeaderBoard instead of being queued again.
-                GetLeaderboardAndUploadScore(temp.score, temp.leaderBoardName);
+                GetLeaderboardAndUploadScore(queued.score, queued.leaderBoardName);
             }
         }
     }

@@ -149,13 +149,13 @@ public class SteamHighscores : MonoBehaviour
         CarryoverInfo.Instance.gameplaySettings.highscorePreference = HighscorePreference.local;
         SaveSettings();
 
-        float temp = numOfEntriesPerColumn;
+        float numOfEntries = numOfEntriesPerColumn;
         if (useBothPanels)
-            temp *= 2;
+            numOfEntries *= 2;
 
         // Requests a range around the user, from -(n/2) to ceil(n)/2-1. Example: n = 10 gives
         // -5..4, which is 10 rows with the user sixth.
-        SteamAPICall_t SteamAPICall_LeaderboardEntries = SteamUserStats.DownloadLeaderboardEntries(m_SteamLeaderboard, ELeaderboardDataRequest.k_ELeaderboardDataRequestGlobalAroundUser, -((int)temp / 2), Mathf.CeilToInt(temp) / 2 - 1);
+        SteamAPICall_t SteamAPICall_LeaderboardEntries = SteamUserStats.DownloadLeaderboardEntries(m_SteamLeaderboard, ELeaderboardDataRequest.k_ELeaderboardDataRequestGlobalAroundUser, -((int)numOfEntries / 2), Mathf.CeilToInt(numOfEntries) / 2 - 1);
         OnLeaderboardScoresDownloaded_LocalCallResult.Set(SteamAPICall_LeaderboardEntries);
     }
 
@@ -282,21 +282,21 @@ public class SteamHighscores : MonoBehaviour
 
     public string TimeString(float time)
     {
-        string str = "";
+        string timeText = "";
         if (useShortTimeFormat)
         {
             // The short format is minutes:seconds.milliseconds. Example: 83.45 gives "01:23.450".
             // Times of an hour or more show text instead.
             if (time < 3600.0f)
             {
-                string sec = Mathf.Floor((time % 3600.0f) / 60).ToString("00");
+                string minutes = Mathf.Floor((time % 3600.0f) / 60).ToString("00");
                 // ToString uses the current culture, so the decimal separator can vary.
-                string mil = (time % 60).ToString("00.000");
-                str = sec + ":" + mil;
+                string seconds = (time % 60).ToString("00.000");
+                timeText = minutes + ":" + seconds;
             }
             else
             {
-                str = "Hour or more";
+                timeText = "Hour or more";
             }
         }
         else
@@ -307,9 +307,9 @@ public class SteamHighscores : MonoBehaviour
             string hours = Mathf.Floor((time % 216000.0f) / 3600f).ToString("00");
             string minutes = Mathf.Floor((time % 3600.0f) / 60).ToString("00");
             string seconds = (time % 60).ToString("00.0");
-            str = hours + ":" + minutes + ":" + seconds;
+            timeText = hours + ":" + minutes + ":" + seconds;
         }
-        return str;
+        return timeText;
     }
 
     void SaveSettings()
