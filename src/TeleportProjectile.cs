@@ -119,7 +119,7 @@ public class TeleportProjectile : MonoBehaviour
     //Typicall moevment function with constant fixed speed per sec
     public IEnumerator MoveOverSpeed(GameObject objectToMove, Vector3 end, float speed)
     {
-        while (Vector2.Distance((Vector2)objectToMove.transform.position, (Vector2)end) > 0.02f)
+        while (Vector2.Distance(objectToMove.transform.position, end) > 0.02f)
         {
             objectToMove.transform.position = Vector3.MoveTowards(objectToMove.transform.position, end, speed * Time.unscaledDeltaTime);
             yield return new WaitForEndOfFrame();
