@@ -65,14 +65,14 @@ public class stopBoss : MonoBehaviour
     IEnumerator Kortslutning()
     {
         yield return new WaitForSeconds(0.5f);
-        float i = 0;
-        float cSpeed = sprite.gameObject.GetComponent<Animator>().speed;
+        float slowdown = 0;
+        float startSpeed = sprite.gameObject.GetComponent<Animator>().speed;
         // Lowers the sprite animation speed by 0.2 every 0.05 seconds, for example from 1 down to
         // 0.2 in about 0.2 seconds, then to 0 after 2 seconds.
-        while (i < cSpeed)
+        while (slowdown < startSpeed)
         {
-            sprite.gameObject.GetComponent<Animator>().speed = cSpeed - i;
-            i = i + 0.2f;
+            sprite.gameObject.GetComponent<Animator>().speed = startSpeed - slowdown;
+            slowdown = slowdown + 0.2f;
             yield return new WaitForSeconds(0.05f);
         }
         sprite.gameObject.GetComponent<Animator>().speed = 0.2f;
@@ -84,13 +84,13 @@ public class stopBoss : MonoBehaviour
     {
         yield return new WaitForSeconds(1.3f);
 
-        float i = 0f;
+        float fade = 0f;
 
         // Fades from red toward grey over 16 steps of 0.1 seconds, then sets a flat dark grey.
-        while(i < 0.8f)
+        while(fade < 0.8f)
         {
-            sprite.color = new Color(1 - i, 0 + (i / 4), 0 + (i / 4), 1);
-            i = i + 0.05f;
+            sprite.color = new Color(1 - fade, 0 + (fade / 4), 0 + (fade / 4), 1);
+            fade = fade + 0.05f;
             yield return new WaitForSeconds(0.1f);
         }
         sprite.color = new Color(0.2f, 0.2f, 0.2f, 1);

@@ -22,15 +22,15 @@ public class TeleportSurface : MonoBehaviour
     {
         // The last enabled circle or box collider decides the type; with none, the default box is
         // kept.
-        Collider2D[] compArray = GetComponents<Collider2D>();
-        foreach (Collider2D comp in compArray)
+        Collider2D[] colliders = GetComponents<Collider2D>();
+        foreach (Collider2D surfaceCollider in colliders)
         {
-            if (comp.enabled && comp.GetType() == typeof(CircleCollider2D))
+            if (surfaceCollider.enabled && surfaceCollider.GetType() == typeof(CircleCollider2D))
             {
                 surfaceType = SurfaceType.circle;
                 Debug.Log("IS a Circle!");
             }
-            else if (comp.enabled && comp.GetType() == typeof(BoxCollider2D))
+            else if (surfaceCollider.enabled && surfaceCollider.GetType() == typeof(BoxCollider2D))
             {
                 surfaceType = SurfaceType.box;
             }
@@ -97,11 +97,11 @@ public class TeleportSurface : MonoBehaviour
             // Bounds are centred at zero, so the piece sits on the parent's origin, scaled by the
             // radius; as a child it takes on the parent's scale as well.
             Vector2 circleSize = new Vector2(circle.radius, circle.radius);
-            Bounds boundCheck = new Bounds(Vector3.zero, circleSize);
+            Bounds pieceBounds = new Bounds(Vector3.zero, circleSize);
             
 
-            gfx.transform.localPosition = boundCheck.center;
-            gfx.transform.localScale = boundCheck.size;
+            gfx.transform.localPosition = pieceBounds.center;
+            gfx.transform.localScale = pieceBounds.size;
         }
     }
 }

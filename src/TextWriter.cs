@@ -9,9 +9,9 @@ public static class TextWriter
 {
     static string fileName = "/splits.txt";
 
-    public static void WriteString(string s)
+    public static void WriteString(string line)
     {
         Directory.CreateDirectory(Application.persistentDataPath);
-        File.AppendAllText(Application.persistentDataPath + fileName, s + System.Environment.NewLine);
+        File.AppendAllText(Application.persistentDataPath + fileName, line + System.Environment.NewLine);
     }
 }

@@ -21,12 +21,12 @@ public class UpdateLevelSelect : MonoBehaviour
             eventSystem = FindObjectOfType<EventSystem>(); 
 
         //looping through each level, if each level is below the furthestLevel unlocked, it's enabled, else it's not enabled
-        int levelIndex = CarryoverInfo.Instance.maxLevel;
+        int lastLevel = CarryoverInfo.Instance.maxLevel;
         // Falls back to the first button if no level gets unlocked below.
         buttonToSelect = LevelPanel.GetChild(0).gameObject;
         // A maxLevel of 0 means no cap, so every child can be shown.
-        if (levelIndex == 0)
-            levelIndex = LevelPanel.childCount;
+        if (lastLevel == 0)
+            lastLevel = LevelPanel.childCount;
 
         // buttonIndex is 1-based and also indexes levelDataList directly, so entry 0 of that list
         // is never read by this loop.
@@ -35,7 +35,7 @@ public class UpdateLevelSelect : MonoBehaviour
             var levelButton = LevelPanel.GetChild(buttonIndex - 1);
             if (!UnlockAllLevels)
             {
-                if (CarryoverInfo.Instance.saveData.furthestLevel >= buttonIndex && buttonIndex <= levelIndex)
+                if (CarryoverInfo.Instance.saveData.furthestLevel >= buttonIndex && buttonIndex <= lastLevel)
                 {
                     levelButton.gameObject.SetActive(true);
                     buttonToSelect = levelButton.gameObject;
@@ -58,10 +58,10 @@ public class UpdateLevelSelect : MonoBehaviour
                 if (CarryoverInfo.Instance.levelDataList[buttonIndex].bestTime < 3601)
                 {
                     // Rounded to the tenth shown first, so 59.97 carries into the next minute.
-                    float t = Mathf.Round(CarryoverInfo.Instance.levelDataList[buttonIndex].bestTime * 10) / 10;
+                    float bestTime = Mathf.Round(CarryoverInfo.Instance.levelDataList[buttonIndex].bestTime * 10) / 10;
                     // Formats seconds as mm:ss.s, e.g. 125.4 gives "02:05.4".
-                    string minutes = Mathf.Floor(t % 3600 / 60).ToString("00");
-                    string seconds = (t % 60).ToString("00.0");
+                    string minutes = Mathf.Floor(bestTime % 3600 / 60).ToString("00");
+                    string seconds = (bestTime % 60).ToString("00.0");
                     levelButton.Find("BT").GetComponent<Text>().text = "Best: " + minutes + ":" + seconds; //show the Best Time besdt on whats available
                 }
                 else
@@ -70,7 +70,7 @@ public class UpdateLevelSelect : MonoBehaviour
                 }
 
                 //if you beat the game, let the user move onto information screen        
-                if (CarryoverInfo.Instance.furthestLevel >= levelIndex)
+                if (CarryoverInfo.Instance.furthestLevel >= lastLevel)
                 {
                     infoBTN.SetActive(true);
                 }

@@ -111,9 +111,9 @@ public class WaterfallSource : MonoBehaviour
     {
         if (!ignoreRalphDistance)
         {
-            float ralphDistance = (((Vector2)soundFollow.transform.position - (Vector2)ralphRef.position).sqrMagnitude);
+            float sqrDistanceToRalph = (((Vector2)soundFollow.transform.position - (Vector2)ralphRef.position).sqrMagnitude);
             // Squared distances are compared, so this culls beyond 20 units.
-            if(ralphDistance > 20f * 20f)
+            if(sqrDistanceToRalph > 20f * 20f)
             {
                 if(!segmentsCulled)
                 {
