@@ -85,17 +85,14 @@ public class LightningORB : MonoBehaviour
         // Any value other than 1 or 2 selects green.
         if (listNumber == 1)
         {
-            currentPermaGone = new GameObject[redStuff.Length];
             currentPermaGone = redStuff;
         }
         else if (listNumber == 2)
         {
-            currentPermaGone = new GameObject[blueStuff.Length];
             currentPermaGone = blueStuff;
         }
         else
         {
-            currentPermaGone = new GameObject[greenStuff.Length];
             currentPermaGone = greenStuff;
         }
 

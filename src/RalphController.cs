@@ -681,7 +681,7 @@ public class RalphController : MonoBehaviour
             // Above 16 units per second the trail length eases toward 0.25 s. It fades only after
             // 1.5 s without high speed, while not rainbow-locked and with average speed at 15 or
             // below.
-            trail.time = trail.time = Mathf.Lerp(trail.time, 0.25f, Time.deltaTime);
+            trail.time = Mathf.Lerp(trail.time, 0.25f, Time.deltaTime);
 
             if (trail.enabled != true)
             {
